@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CancelCurrentActionLogicNode : BaseGUILogicNode
+{
+
+    #region EDITOR_CONST_P
+    [SerializeField]
+    private List<LogicTransition> _slotOut1 = new List<LogicTransition>();
+
+    #endregion
+
+    #region PROPERTIES
+
+    public override bool SlotIn1
+    {
+        get { return true; }
+    }
+
+    public override List<LogicTransition> SlotOut1
+    {
+        get { return _slotOut1; }
+    }
+
+    #endregion
+
+    #region BASE_METHODS
+    public override string GetHelpString()
+    {
+        return
+        "Description: Zrusi aktualnu akciu." +
+        "\n\n" +
+        "Params: N/A." +
+        "\n\n" +
+        "In: Iba I1" +
+        "\n\n" +
+        "Out: Vzdy O1" +
+        "\n\n" +
+        "Duration: 0" +
+        "\n\n"
+         ;
+    }
+    public override NodeSlotEnum NodeExecutionFinish()
+    {
+        base.NodeExecutionFinish();
+        MonoSingleton<InputActionManager>.Instance.CancelCurrentAll();
+        return NodeSlotEnum.S1;
+    }
+
+    public override BaseLogicNode MakeCopyOfLogicNode()
+    {
+        CancelCurrentActionLogicNode copyOfThis = ScriptableObject.CreateInstance<CancelCurrentActionLogicNode>();
+        copyOfThis._slotOut1 = SlotOut1;
+        copyOfThis.GameControllingFlags = GameControllingFlags;
+        return copyOfThis;
+    }
+
+
+    #endregion
+}

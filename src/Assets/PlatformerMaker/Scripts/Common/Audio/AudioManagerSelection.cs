@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class AudioManagerSelection
+{
+    public int AudioItemIndex;
+
+    public int AudioSubItemIndex;
+}

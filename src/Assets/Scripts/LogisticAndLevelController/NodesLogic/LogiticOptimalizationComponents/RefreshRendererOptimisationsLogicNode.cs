@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class RefreshRendererOptimisationsLogicNode : BaseGUILogicNode
+{
+	#region Properties
+
+	#region Input
+
+	public override bool SlotIn1 { get { return true; } }
+
+	#endregion
+
+	#region Output
+	[SerializeField]
+	List<LogicTransition> _slotOut1 = new List<LogicTransition>();
+	public override List<LogicTransition> SlotOut1 { get { return this._slotOut1; } }
+
+	#endregion
+	#endregion
+
+	#region Initialization
+
+	#endregion
+
+	#region Public methods
+	public override string GetHelpString()
+	{
+		return "Description: Refresh renderer optimisaitons.\n" +
+				"\nParams: N/A." +
+			"\n\nIn: Iba I1" +
+			"\n\nOut: Vzdy O1" +
+			"\n\nDuration: 0" +
+			"\n\n";
+	}
+	public override NodeSlotEnum NodeExecutionFinish()
+	{
+		base.NodeExecutionFinish();
+
+		MonoSingleton<ComponentsManager>.Instance.RefreshOptimizationComponents();
+
+		return NodeSlotEnum.S1;
+	}
+	public override BaseLogicNode MakeCopyOfLogicNode()
+	{
+		RefreshRendererOptimisationsLogicNode newInstance = RefreshRendererOptimisationsLogicNode.CreateInstance<RefreshRendererOptimisationsLogicNode>();
+		newInstance._slotOut1 = SlotOut1;
+        newInstance.GameControllingFlags = GameControllingFlags;
+        return newInstance;
+	}
+	#endregion
+}

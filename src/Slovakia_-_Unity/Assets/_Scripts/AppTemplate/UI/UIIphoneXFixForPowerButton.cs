@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[RequireComponent(typeof(RectTransform))]
+public class UIIphoneXFixForPowerButton : MonoBehaviour
+{
+}

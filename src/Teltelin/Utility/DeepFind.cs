@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public static class TransformDeepChildExtension
+{
+    public static Transform FindDeepChild(this Transform aParent, string aName)
+    {
+        var result = aParent.Find(aName);
+        if (result != null)
+            return result;
+        foreach (Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+            if (result != null)
+                return result;
+        }
+        return null;
+    }
+
+    public static Transform FindDeepChildWithMeshRenderer(this Transform aParent, string aName)
+    {
+        var result = aParent.Find(aName);
+        if (result != null)
+            if(result.GetComponent<MeshRenderer>() != null)
+                return result;
+        foreach (Transform child in aParent)
+        {
+            result = child.FindDeepChild(aName);
+            if (result != null)
+                if (result.GetComponent<MeshRenderer>() != null)
+                    return result;
+        }
+        return null;
+    }
+}

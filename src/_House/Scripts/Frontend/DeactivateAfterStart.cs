@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DeactivateAfterStart : MonoBehaviour {
+
+    void Start()
+    {
+        gameObject.SetActive(false);
+    }
+
+}

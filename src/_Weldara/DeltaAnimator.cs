@@ -1,0 +1,456 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class DeltaAnimatorObserver : BaseObserver
+{
+        [SerializeField]
+        private ActionAnimatorTriggerMovableSimpleBase _linearAnimator;
+        [SerializeField]
+        private float _triggerValue = 0.25f;
+        [SerializeField]
+        private ObjectID _logicHandlerID;
+        [SerializeField]
+        private string _signalValue;
+        [SerializeField]
+        private bool _positiveCumulation = true;
+
+        public ActionAnimatorTriggerMovableSimpleBase LinearAnimator
+        {
+            get
+            {
+                return _linearAnimator;
+            }
+
+            set
+            {
+                _linearAnimator = value;
+                
+            }
+        }
+
+        public float TriggerValue
+        {
+            get
+            {
+                return _triggerValue;
+            }
+
+            set
+            {
+                _triggerValue = value;
+              
+            }
+        }
+
+        public ObjectID LogicHandlerID
+        {
+            get
+            {
+                return _logicHandlerID;
+            }
+
+            set
+            {
+                _logicHandlerID = value;
+                
+            }
+        }
+
+        public string SignalValue
+        {
+            get
+            {
+                return _signalValue;
+            }
+
+            set
+            {
+                _signalValue = value;
+            
+            }
+        }
+
+        public bool PositiveCumulation
+        {
+            get
+            {
+                return _positiveCumulation;
+            }
+
+            set
+            {
+                _positiveCumulation = value;
+            
+            }
+        }
+
+        protected float CurrentValue
+        {
+            get
+            {
+                return _currentValue;
+            }
+
+            set
+            {
+                _currentValue = value;
+            }
+        }
+
+        public override bool ObserverActive
+        {
+            get
+            {
+                return base.ObserverActive;
+            }
+
+            set
+            {
+                base.ObserverActive = value;
+
+                if (value)
+                {
+                    _currentValue = 0;
+                }
+            }
+        }
+
+        private float _currentValue;
+
+    public   override void Start()
+    {
+        base.Start();
+      
+        CurrentValue = 0;
+                if (LinearAnimator != null)
+                {
+                        LinearAnimator.AnimatorMovementDelta += LinearAnimator_AnimatorMovementDelta;
+                }
+
+    }
+
+        public void OnDestroy()
+        {
+                if (LinearAnimator != null)
+                {
+                        LinearAnimator.AnimatorMovementDelta -= LinearAnimator_AnimatorMovementDelta;
+                }
+        }
+
+        private void LinearAnimator_AnimatorMovementDelta(float movementDelta)
+        {
+                if (!ObserverActive)
+                {
+                        return;
+                }
+
+
+
+                if (PositiveCumulation)
+                {
+                        if (movementDelta > 0)
+                        {
+                                CurrentValue += movementDelta;
+
+                                if (CurrentValue >= TriggerValue)
+                                {
+                                        LogicHandler.SendSignalToLogicHandler(LogicHandlerID, SignalValue);
+                                }
+                        }
+                } else
+                {
+                        if (movementDelta < 0)
+                        {
+                                CurrentValue -= movementDelta;
+
+                                if (CurrentValue <= TriggerValue)
+                                {
+                                        LogicHandler.SendSignalToLogicHandler(LogicHandlerID, SignalValue);
+                                }
+                        }
+                }
+
+        }
+
+}
+
+public class DeltaAnimatorObserverAndObjectRotation : DeltaAnimatorObserver
+{
+        [SerializeField]
+        private Vector3 _startingAngles;
+        [SerializeField]
+        private Vector3 _endingAngles;
+        [SerializeField]
+        private bool _invertSourcePhase;
+        [SerializeField]
+        private bool _useX = true;
+        [SerializeField]
+        private bool _useY = true;
+        [SerializeField]
+        private bool _useZ = true;
+        [SerializeField]
+        private bool _useLocalSpace = true;
+        [SerializeField]
+        private AnimationCurve _modificationCurve = AnimationCurve.Linear (0, 0, 1, 1);
+
+        private float
+            _LastPhase = -1;
+
+        public bool UseLocalSpace
+        {
+                get
+                {
+                        return _useLocalSpace;
+                }
+
+                set
+                {
+                        _useLocalSpace = value;
+                }
+        }
+
+
+        [SerializeField]
+        private List<Transform>
+            _objectsToSet =
+            new List<Transform>();
+
+        public List<Transform> ObjectsToSet
+        {
+                get
+                {
+                        return _objectsToSet;
+                }
+
+                set
+                {
+                        if (value == null)
+                        {
+                                return;
+                        }
+                        _objectsToSet = value;
+
+
+                }
+        }
+
+
+        public bool InvertShourcePhase
+        {
+                get
+                {
+                        return _invertSourcePhase;
+                }
+
+                set
+                {
+                        _invertSourcePhase = value;
+                }
+        }
+
+
+        public bool UseZ
+        {
+                get
+                {
+                        return _useZ;
+                }
+
+                set
+                {
+                        _useZ = value;
+                }
+        }
+
+        public bool UseY
+        {
+                get
+                {
+                        return _useY;
+                }
+
+                set
+                {
+                        _useY = value;
+                }
+        }
+
+        public bool UseX
+        {
+                get
+                {
+                        return _useX;
+                }
+
+                set
+                {
+                        _useX = value;
+                }
+        }
+
+        public Vector3 EndingAngles
+        {
+                get
+                {
+                        return _endingAngles;
+                }
+
+                set
+                {
+                        _endingAngles = value;
+                }
+        }
+
+        public Vector3 StartingAngles
+        {
+                get
+                {
+                        return _startingAngles;
+                }
+
+                set
+                {
+                        _startingAngles = value;
+                }
+        }
+
+        public AnimationCurve ModificationCurve
+        {
+                get
+                {
+                        return _modificationCurve;
+                }
+
+                set
+                {
+                        _modificationCurve = value;
+                }
+        }
+
+
+
+        public virtual void Update()
+        {
+                if (!ObserverActive)
+                {
+                        return;
+                }
+                updateObjectsByPhase(CurrentValue / TriggerValue);
+        }
+
+        private void updateObjectsByPhase(float Phase)
+        {
+
+                float phase = Phase;
+
+                if (InvertShourcePhase)
+                {
+                        phase = 1 - phase;
+                }
+
+                phase = ModificationCurve.Evaluate(phase);
+
+                if (phase == _LastPhase)
+                {
+                        return;
+                }
+
+                _LastPhase = phase;
+
+                if (ObjectsToSet == null)
+                {
+                        return;
+                }
+
+                for (int i = 0; i < ObjectsToSet.Count; i++)
+                {
+                        Transform cach = ObjectsToSet[i];
+
+                        if (cach == null)
+                        {
+                                continue;
+                        }
+
+
+                        Vector3 angleOne = new Vector3(UseX ? StartingAngles.x : cach.transform.rotation.x, UseY ? StartingAngles.y : cach.transform.rotation.y, UseZ ? StartingAngles.z : cach.transform.rotation.z);
+
+                        Vector3 end = new Vector3(UseX ? EndingAngles.x : cach.transform.rotation.x, UseY ? EndingAngles.y : cach.transform.rotation.y, UseZ ? EndingAngles.z : cach.transform.rotation.z);
+
+                        if (UseLocalSpace)
+                        {
+                                cach.transform.localRotation = Quaternion.Euler( Vector3.Lerp(angleOne, end, phase) );
+                        }
+                        else
+                        {
+                                cach.transform.rotation = Quaternion.Euler(Vector3.Lerp(angleOne, end, phase));
+                        }
+                }
+        }
+
+
+}
+
+public class DeltaAnimatorRotatesObjectObserver : BaseObserver
+{
+        [SerializeField]
+        private ActionAnimatorTriggerMovableSimpleBase _linearAnimator;
+
+        public ActionAnimatorTriggerMovableSimpleBase LinearAnimator
+        {
+                get
+                {
+                        return _linearAnimator;
+                }
+
+                set
+                {
+                        _linearAnimator = value;
+                }
+        }
+
+        public GameObject ObjectToRotate;
+        public enum Axis { X, Y, Z};
+
+        public Axis AxisOfRotation;
+
+        public float Modificator = 1;
+
+
+        public override void Start()
+        {
+                base.Start();
+                if (LinearAnimator != null)
+                {
+                        LinearAnimator.AnimatorMovementDelta += LinearAnimator_AnimatorMovementDelta;
+                }
+        }
+
+        public void OnDestroy()
+        {
+                if (LinearAnimator != null)
+                {
+                        LinearAnimator.AnimatorMovementDelta -= LinearAnimator_AnimatorMovementDelta;
+                }
+        }
+
+        private void LinearAnimator_AnimatorMovementDelta(float movementDelta)
+        {
+                if (!ObserverActive)
+                {
+                        return;
+                }
+
+                switch (AxisOfRotation)
+                {
+                        case Axis.X:
+                                ObjectToRotate.transform.Rotate(Vector3.right, movementDelta * Modificator);
+                                break;
+                        case Axis.Y:
+                                ObjectToRotate.transform.Rotate(Vector3.up, movementDelta * Modificator);
+                                break;
+                        case Axis.Z:
+                                ObjectToRotate.transform.Rotate(Vector3.forward, movementDelta * Modificator);
+                                break;
+                }
+        }
+}
