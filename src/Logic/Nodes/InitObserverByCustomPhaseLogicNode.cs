@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TouchControlsKit;
-using DynamicMotionForUnity;
-using MG;
 /*
 *  Trieda Initne observer
 */

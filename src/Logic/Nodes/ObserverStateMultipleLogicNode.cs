@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TouchControlsKit;
-using DynamicMotionForUnity;
-using MG;
 /*
 *  Trieda zmeni ObserverStateMultiple ono nastavi stav ObserverActive 
 */

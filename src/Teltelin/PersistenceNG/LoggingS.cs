@@ -8,6 +8,8 @@ using System.Collections.Generic;
 
 public class Logging : MonoSingleton<Logging>
 {
+    public enum LoggingType { ActionObject }
+
     private const String progress = "_PROGRESS";
     private const String stageInfo = "_STAGEINFO";
     private const String previousStageInfo = "_PSTAGEINFO";
@@ -518,6 +520,16 @@ public class Logging : MonoSingleton<Logging>
     public static void LogWarning(String text, int size = 11)
     {
         Log(text, LoggingTagsEnum.DEBUG, LoggingPriorityEnum.WARNING, LoggingColorsEnum.ORANGE, size);
+    }
+
+    public static void LogError(String text, LoggingTagsEnum tag)
+    {
+        Log(text, tag, LoggingPriorityEnum.ERROR, LoggingColorsEnum.RED);
+    }
+
+    public static void LogWarning(String text, Enum tag)
+    {
+        LogWarning(text);
     }
 
     public static void LogBugReport(String text, LoggingTagsEnum tag = LoggingTagsEnum.DEBUG, LoggingPriorityEnum priority = LoggingPriorityEnum.DEBUG)

@@ -64,7 +64,7 @@ public class UISetterLanguage : MonoBehaviour, RegisterEventInterface
         }
     }
 
-    public void NewLocalKey(LocalisationKey key)
+    public void NewLocalKey(LocalisationKey key = null)
     {
         localKey = key;
         RefreshText();

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using ADV;
-using CustomLogic;
 
 /// <summary>
 /// Manager ktory sa pouziva na vypisovanie hintov.
@@ -262,6 +260,18 @@ public class HintManager : AnimatorUIManager<HintManager>
         {
             MonoSingleton<AudioManager>.Instance.PlayAudioSound(HintPressedAudioItem);
         }
+	}
+
+	public override void hideText()
+	{
+		if (!panelIsActive())
+			return;
+
+		if (!panelInClosedState())
+		{
+			StopCoroutine("DelayedClose");
+			DelayedClosePanel(false, true);
+		}
 	}
 
 	#endregion

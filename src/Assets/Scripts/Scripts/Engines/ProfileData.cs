@@ -25,6 +25,7 @@ public class ProfileData
     [System.Flags]
     public enum ProfileDataFlagsEnum
     {
+        None = 0,
         GameCompleted = 1 << 0,
         FirstRun = 1 << 1,
         ShowTotalPlayTime = 1 << 2,

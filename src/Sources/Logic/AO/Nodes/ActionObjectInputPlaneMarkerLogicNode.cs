@@ -99,7 +99,7 @@ public class ActionObjectInputPlaneMarkerLogicNode:BaseGUILogicNode
 		case EditInputPlaneMarkerEnum.ClearInputPlaneMarker:
 			ao.DefinedInputPlane=null;			
 			break;
-		case EditInputPlaneMarkerEnum.SetInputPlaneMarker:			
+		case EditInputPlaneMarkerEnum.AssignInputPlaneMarker:			
 
 			if(InputPlaneMarkerObjectID==null)
 			{			

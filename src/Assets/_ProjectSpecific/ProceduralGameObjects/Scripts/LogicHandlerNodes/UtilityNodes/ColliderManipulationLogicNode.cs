@@ -64,7 +64,7 @@ public class ColliderManipulationLogicNode : BaseGUILogicNode
             {
                 if (ListOfIDObjects.List[i] == null)
                     continue;
-                if (Operation == ColliderManipulationOperationEnum.Enable)
+                if (Operation == ColliderManipulationOperationEnum.Activate)
                 {
                     colliders[j].enabled = true;
                 }

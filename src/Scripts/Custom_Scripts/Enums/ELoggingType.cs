@@ -1,0 +1,4 @@
+public enum ELoggingType
+{
+    ELT_CAMERA = 0,
+}

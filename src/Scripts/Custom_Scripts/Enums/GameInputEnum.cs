@@ -1,0 +1,4 @@
+public enum GameInputEnum
+{
+    TouchBased = 0,
+}

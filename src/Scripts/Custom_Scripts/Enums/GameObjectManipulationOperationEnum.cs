@@ -1,0 +1,6 @@
+public enum GameObjectManipulationOperationEnum
+{
+    Activate = 0,
+    Deactivate = 1,
+    Destroy = 2,
+}

@@ -1,0 +1,5 @@
+public enum InGameViewEnum
+{
+    GamePlayView = 0,
+    InventoryView = 1,
+}

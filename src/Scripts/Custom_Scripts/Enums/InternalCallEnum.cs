@@ -1,0 +1,5 @@
+public enum InternalCallEnum
+{
+    StageEnter = 0,
+    StageLeave = 1,
+}

@@ -1,0 +1,6 @@
+public enum LoggingPriorityEnum
+{
+    DEBUG = 0,
+    WARNING = 1,
+    ERROR = 2,
+}

@@ -1,0 +1,5 @@
+public enum MinigameOperationEnum
+{
+    Enter = 0,
+    Exit = 1,
+}

@@ -1,0 +1,6 @@
+public enum Movement2DTypeEnum
+{
+    None = 0,
+    Horizontal = 1,
+    Vertical = 2,
+}

@@ -1,0 +1,4 @@
+public enum SpecialObjectTypeEnum
+{
+    SpecialObjectXRayed = 0,
+}

@@ -1,0 +1,5 @@
+public enum SubItemPickModeEnum
+{
+    Disabled = 0,
+    Random = 1,
+}

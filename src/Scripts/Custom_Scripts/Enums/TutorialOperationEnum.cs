@@ -1,0 +1,5 @@
+public enum TutorialOperationEnum
+{
+    Show = 0,
+    Hide = 1,
+}

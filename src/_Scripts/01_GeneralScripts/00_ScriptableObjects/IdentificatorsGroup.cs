@@ -1,0 +1,7 @@
+/// <summary>
+/// Skupina identifikatorov v IdentificatorsDataHolder.
+/// </summary>
+[System.Serializable]
+public class IdentificatorsGroup
+{
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine (not Unity's code): RectTransformUtility, conversions between world and screen space for UI.
+namespace UnityEngine
+{
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            if (cam == null) return new Vector2(worldPoint.x, worldPoint.y);
+            Vector3 p = cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(p.x, p.y);
+        }
+    }
+}
