@@ -1,20 +1,20 @@
-// Stand-in for the Unity engine (not Unity's code): the quality levels of the project and the current one. The names are those the game's QualitySettingsManager looks for (the project's QualitySettings.asset is not in src); the level starts at "PC_Default", the desktop's.
+// Stand-in for the Unity engine (not Unity's code): the quality levels of the project (src/ProjectSettings/QualitySettings.asset) and the current one.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
     public static class QualitySettings
     {
-        static readonly string[] Levels = { "FallBack", "Android_Low", "Android_Default", "IOS_Default", "PC_Default" };
-        const int DefaultLevel = 4;
-        static int _level = DefaultLevel;
+        static string[] Levels { get { return ProjectSettings.QualityNames.ToArray(); } }
+        static int _level = ProjectSettings.DefaultQuality;
 
-        public static string[] names { get { return (string[])Levels.Clone(); } }
+        public static string[] names { get { return Levels; } }
 
         public static int GetQualityLevel() { return _level; }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) { _level = Math.Clamp(index, 0, Levels.Length - 1); }
 
-        internal static void ResetState() { _level = DefaultLevel; }
+        internal static void ResetState() { _level = ProjectSettings.DefaultQuality; }
     }
 }
