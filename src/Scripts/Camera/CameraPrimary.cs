@@ -478,7 +478,7 @@ public class CameraPrimary : CameraBase
         }
 
         // Move the Target
-        if (MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingSource)
+        if (MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingTarget)
         {
             CameraTarget.transform.position = CurrentTarget.position;
         }

@@ -37,7 +37,9 @@ namespace UnityEngine
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; } }
+        /// <summary>This machine's platform, unless the host runs the game as on another one.</summary>
+        public static RuntimePlatform platform { get { return PlatformOverride ?? (OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer); } }
+        internal static RuntimePlatform? PlatformOverride;
         public static string version { get { return "1.0"; } }
 
         public static SystemLanguage systemLanguage

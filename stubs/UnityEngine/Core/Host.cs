@@ -49,6 +49,8 @@ namespace UnityEngine
         public static void SetTouches(params Touch[] touches) { Input.Touches = touches; }
         public static void SetScreenSize(int width, int height) { Screen.SetSize(width, height); }
         public static void SetPersistentDataPath(string path) { Application.persistentDataPath = path; }
+        /// <summary>Runs the game as on the given platform (Application.platform), until Reset.</summary>
+        public static void SetPlatform(RuntimePlatform platform) { Application.PlatformOverride = platform; }
 
         // ---- assets (the project's assets are not here: the host makes the ones a run needs) ----
 
@@ -62,6 +64,8 @@ namespace UnityEngine
         public static AudioMixerSnapshot CreateAudioMixerSnapshot(AudioMixer mixer, string name) { return new AudioMixerSnapshot(mixer, name); }
         /// <summary>The snapshot the mixer last transitioned to (null before any).</summary>
         public static AudioMixerSnapshot CurrentSnapshot(AudioMixer mixer) { return mixer.CurrentSnapshot; }
+        /// <summary>The emissive colour DynamicGI.SetEmissive last gave the renderer (nothing is lit).</summary>
+        public static Color EmissiveGI(Renderer renderer) { return renderer.EmissiveGI; }
         /// <summary>The analytics events the game sent (nothing leaves the machine), oldest first.</summary>
         public static IReadOnlyList<KeyValuePair<string, IDictionary<string, object>>> AnalyticsEvents { get { return Analytics.Analytics.Sent; } }
 
@@ -74,9 +78,10 @@ namespace UnityEngine
             Time.Reset();
             Resources.Clear();
             Analytics.Analytics.Sent.Clear();
-            Physics.ResetState(); Shader.ResetState(); QualitySettings.ResetState(); Cursor.visible = true;
+            Physics.ResetState(); Shader.ResetState(); QualitySettings.ResetState(); LightmapSettings.ResetState(); Cursor.visible = true;
             OpenedURL = null;
             QuitRequested = false;
+            Application.PlatformOverride = null;
         }
     }
 }

@@ -8,7 +8,9 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        private List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve() { }
 
         public AnimationCurve(params Keyframe[] keys)
         {

@@ -61,11 +61,20 @@ namespace UnityEngine
             return m.MultiplyPoint3x4(p);
         }
 
+        /// <summary>A flat box (a zero scale or size on an axis, as a plane to raycast on) keeps a thin thickness for raycasts, as the physics engine does.</summary>
+        Matrix4x4 FlatBoxToWorld()
+        {
+            Vector3 s = transform.lossyScale, size = LocalSize;
+            Func<float, float> thick = v => MathF.Abs(v) < 1e-4f ? 1e-4f : v;
+            return Matrix4x4.TRS(WorldCenter, transform.rotation, new Vector3(thick(s.x * size.x), thick(s.y * size.y), thick(s.z * size.z)));
+        }
+
         /// <summary>The ray against the shape; a ray that starts inside the shape does not hit it, as in Unity.</summary>
         internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
             distance = 0f; normal = Vector3.zero;
             Matrix4x4 inv = BoxToWorld.inverse;
+            if (inv.Equals(default(Matrix4x4))) inv = FlatBoxToWorld().inverse;
             Vector3 o = inv.MultiplyPoint3x4(origin), d = inv.MultiplyVector(direction);
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z };
             float tNear = float.NegativeInfinity, tFar = float.PositiveInfinity;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): the scene's baked lighting data (lightmaps and light probes), kept; nothing is lit. DynamicGI has no global illumination to update.
+// Stand-in for the Unity engine (not Unity's code): the scene's baked lighting data (lightmaps and light probes), kept; nothing is lit. DynamicGI keeps the emissive colour given to each renderer (nothing is lit).
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -25,11 +25,13 @@ namespace UnityEngine
         public static LightmapData[] lightmaps { get { return (LightmapData[])_lightmaps.Clone(); } set { _lightmaps = (LightmapData[])(value ?? new LightmapData[0]).Clone(); } }
         /// <summary>The scene's probes: none unless the host's scene sets some.</summary>
         public static LightProbes lightProbes { get; set; } = new LightProbes(0);
+
+        internal static void ResetState() { _lightmaps = new LightmapData[0]; lightProbes = new LightProbes(0); }
     }
 
     public static class DynamicGI
     {
-        public static void SetEmissive(Renderer renderer, Color color) { }
+        public static void SetEmissive(Renderer renderer, Color color) { if (renderer != null) renderer.EmissiveGI = color; }
     }
 }
 

@@ -9,6 +9,9 @@ namespace UnityEngine
         Material _material;
         [NonSerialized] Material _instance;
 
+        /// <summary>The emissive colour that DynamicGI.SetEmissive last gave this renderer.</summary>
+        internal Color EmissiveGI { get; set; }
+
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         public Material sharedMaterial { get { return _material; } set { _material = value; } }

@@ -52,7 +52,8 @@ namespace UnityEngine
         public static int graphicsShaderLevel { get { return 0; } }
         public static int maxTextureSize { get { return 0; } }
         public static bool supportsComputeShaders { get { return false; } }
-        public static bool supportsImageEffects { get { return false; } }
+        /// <summary>True: Unity made it obsolete and always true.</summary>
+        public static bool supportsImageEffects { get { return true; } }
         public static bool supportsInstancing { get { return false; } }
         public static bool supportsRenderTextures { get { return false; } }
         public static bool supportsShadows { get { return false; } }

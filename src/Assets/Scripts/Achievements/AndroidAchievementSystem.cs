@@ -1,24 +1,36 @@
 /// <summary>
 /// Obal nad prihlasenim a achievementmi platformy (Android).
-/// Stand-in: tu ziadna sluzba platformy nie je, takze nikoho neprihlasi a nic vzdialene neodomkne;
-/// kazdu poziadavku iba zaloguje.
+/// Stand-in: tu ziadna sluzba platformy nie je; prihlasi lokalneho hraca (ako to urobi sluzba, ohlasi prihlasenie AchievementManageru)
+/// a achievementy si iba pamata, nic vzdialene neodomkne.
 /// </summary>
 public class AndroidAchievementSystem : ISocialNetworkAchievement
 {
+    public const string LocalPlayerName = "Local Player";
+
+    private static readonly System.Collections.Generic.Dictionary<string, double> _unlocked = new System.Collections.Generic.Dictionary<string, double>();
+
+    /// <summary> Achievementy, ktore hra odomkla (ID a progres). </summary>
+    public static System.Collections.Generic.IReadOnlyDictionary<string, double> Unlocked
+    {
+        get { return _unlocked; }
+    }
+
     public void Authenticate()
     {
-        Logging.Log("AndroidAchievementSystem: no platform sign-in service here, nobody signed in");
+        Logging.Log("AndroidAchievementSystem: no platform sign-in service here, the local player is signed in");
+        MonoSingleton<AchievementManager>.Instance.SetAuthenticate = true;
     }
 
     public bool UnlockAchievement(string achievementID, double progress)
     {
-        Logging.Log(string.Format("AndroidAchievementSystem: no platform service here, achievement {0} ({1}) not unlocked", achievementID, progress));
-        return false;
+        Logging.Log(string.Format("AndroidAchievementSystem: no platform service here, achievement {0} ({1}) kept locally", achievementID, progress));
+        _unlocked[achievementID] = progress;
+        return true;
     }
 
     public string LoggedUserName()
     {
-        return string.Empty;
+        return LocalPlayerName;
     }
 
     public void showAchievements()
@@ -29,5 +41,6 @@ public class AndroidAchievementSystem : ISocialNetworkAchievement
     public void resetAllAchievements()
     {
         Logging.Log("AndroidAchievementSystem: no platform service here, nothing to reset");
+        _unlocked.Clear();
     }
 }

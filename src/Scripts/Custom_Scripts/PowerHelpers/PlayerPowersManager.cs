@@ -291,6 +291,14 @@ public class PlayerPowersManager : MonoSingleton<PlayerPowersManager>
 
         _currentPower = newPower;
 
+        // sekundarne kamery: special objekty vidno len pri echo waves, time shifted objekty len pri time shifte (vo vsetkych jeho fazach)
+        if (MonoSingleton<CameraManager>.InstanceExists() && MonoSingleton<CameraManager>.Instance.CurrentPrimaryCamera != null)
+        {
+            CameraPrimary primaryCamera = MonoSingleton<CameraManager>.Instance.CurrentPrimaryCamera;
+            if (newPower == PlayerPowersEnum.EchoWaves) primaryCamera.TurnCameraForSpecialObjectsOn(); else primaryCamera.TurnCameraForSpecialObjectsOff();
+            if (newPower == PlayerPowersEnum.NoneActivated || newPower == PlayerPowersEnum.EchoWaves) primaryCamera.TurnCameraForTimeShiftedObjectsOff(); else primaryCamera.TurnCameraForTimeShiftedObjectsOn();
+        }
+
         // time window faza zacina s handle na default pozicii
         if (newPower == PlayerPowersEnum.TimeShiftTimeWindowPhase)
         {
