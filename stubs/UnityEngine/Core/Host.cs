@@ -76,6 +76,8 @@ namespace UnityEngine
             SceneBuilders.Clear();
             Input.Reset();
             Time.Reset();
+            Screen.Reset();
+            SceneManager.ResetActiveScene();
             Resources.Clear();
             Analytics.Analytics.Sent.Clear();
             Physics.ResetState(); Shader.ResetState(); QualitySettings.ResetState(); LightmapSettings.ResetState(); Cursor.visible = true;

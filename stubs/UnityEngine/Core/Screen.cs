@@ -5,8 +5,10 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1920;
-        public static int height { get; private set; } = 1080;
+        const int DefaultWidth = 1920, DefaultHeight = 1080;
+
+        public static int width { get; private set; } = DefaultWidth;
+        public static int height { get; private set; } = DefaultHeight;
         public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 
@@ -14,5 +16,7 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
 
         internal static void SetSize(int w, int h) { width = w; height = h; }
+
+        internal static void Reset() { SetSize(DefaultWidth, DefaultHeight); fullScreen = true; orientation = ScreenOrientation.LandscapeLeft; }
     }
 }

@@ -38,6 +38,8 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return _active; }
 
+        internal static void ResetActiveScene() { _active = new Scene("", -1); }
+
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode, 0); }
