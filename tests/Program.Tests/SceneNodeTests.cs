@@ -89,6 +89,33 @@ public class SceneNodeTests : EngineTest
         return material;
     }
 
+    [Fact]
+    public void RefreshNodesShowTheOptimisedRenderersOnlyOnceTheGameStateAllowsIt()
+    {
+        GraphicalLogicHandler handler = NewHandler();
+        var seen = ScriptableObject.CreateInstance<ValueNode>();
+        var room = new GameObject("Room");
+        room.SetActive(false);
+        var optimisation = room.AddComponent<RendererOptimisationComponent>();
+        optimisation.CompID = NewID("Room");
+        optimisation.VisibleWhen = seen;
+        var wall = new GameObject("Wall", typeof(MeshRenderer));
+        wall.transform.SetParent(room.transform);
+        var splatter = new GameObject("Splatter", typeof(MeshRenderer), typeof(RendOptimisationIgnore));
+        splatter.transform.SetParent(room.transform);
+        room.SetActive(true);
+        On(handler, "refresh all", Node<RefreshRendererOptimisationsLogicNode>(n => { }));
+        On(handler, "refresh room", Node<RefreshSpecificRendererOptimisationLogicNode>(n => n.ListOfIDObjects.List.Add(optimisation.CompID)));
+
+        Send(handler, "refresh all");
+        Assert.False(wall.GetComponent<Renderer>().enabled);
+        Assert.True(splatter.GetComponent<Renderer>().enabled);
+
+        seen.Value = 1;
+        Send(handler, "refresh room");
+        Assert.True(wall.GetComponent<Renderer>().enabled);
+    }
+
     // The managers of a game scene with one stage entered: components, input, stages, camera, powers.
     static StageControl EnterStage(string name)
     {
