@@ -379,7 +379,15 @@ public class StageTests : EngineTest
     // The profile manager lives across scenes; the level's logic handler is in the scene being left.
     static ProfileManager BuildProfile(string scene)
     {
-        var profiles = new GameObject("Profiles", typeof(ProfileManager));
+        var profiles = new GameObject("Profiles");
+        profiles.SetActive(false);
+        var localisation = profiles.AddComponent<LocalisationManager>();
+        var font = new SeriallizableWrapperTMProFontAsset();
+        font.languageTitle.Add("EN");
+        typeof(LocalisationManager).GetField("fontAssets", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .SetValue(localisation, new System.Collections.Generic.List<SeriallizableWrapperTMProFontAsset> { font });
+        profiles.AddComponent<ProfileManager>();
+        profiles.SetActive(true);
         Object.DontDestroyOnLoad(profiles);
         Host.Frame();
         ProfileManager profileManager = profiles.GetComponent<ProfileManager>();
