@@ -78,7 +78,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 
-        /// <summary>Active objects (and enabled behaviours) of the loaded scenes, as Unity's search finds them.</summary>
+        /// <summary>Active objects of the loaded scenes and their components (disabled behaviours too), as Unity's search finds them.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
@@ -87,7 +87,7 @@ namespace UnityEngine
                 if (!go.activeInHierarchy) continue;
                 if (type.IsAssignableFrom(typeof(GameObject))) found.Add(go);
                 foreach (Component c in go.ComponentList)
-                    if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) found.Add(c);
+                    if (type.IsInstanceOfType(c)) found.Add(c);
             }
             foreach (Object asset in Runtime.LiveAssets())
                 if (type.IsInstanceOfType(asset)) found.Add(asset);

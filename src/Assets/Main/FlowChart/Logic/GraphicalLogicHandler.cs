@@ -104,11 +104,11 @@ public class GraphicalLogicHandler : LogicHandler {
             lnCopy = logicOrder;
         }
 
-        lnCopy.LogicNodeID = logicOrder.LogicNodeID;
-
         if(lnCopy == null) {
             return;
         }
+
+        lnCopy.LogicNodeID = logicOrder.LogicNodeID;
 
         ExecuteLogicOrderEventVerifier(lnCopy, logicEvent);
     }
@@ -125,11 +125,11 @@ public class GraphicalLogicHandler : LogicHandler {
             lnCopy = logicOrder;
         }
 
-        lnCopy.LogicNodeID = logicOrder.LogicNodeID;
-
         if(lnCopy == null) {
             return;
         }
+
+        lnCopy.LogicNodeID = logicOrder.LogicNodeID;
 
         ExecuteLogicOrder(lnCopy, signal);
     }

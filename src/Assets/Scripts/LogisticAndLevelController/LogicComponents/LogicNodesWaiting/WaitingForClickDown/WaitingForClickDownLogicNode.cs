@@ -70,6 +70,7 @@ public class WaitingForClickDownLogicNode : BaseGUILogicNode
 
 	public override NodeSlotEnum NodeExecutionFinish()
 	{
+		BreakDurationCondition = false;
 		base.NodeExecutionFinish();
 
 		return NodeSlotEnum.S1;
