@@ -189,7 +189,7 @@ public class CH5_TimeSyncMinigame : Base_MG_ActionAnimator
 
     private float EvalPC(int i) // return value 0 - 1
     {
-        float n = (float)(i % 48) / (float)NumberOfTiles;
+        float n = (float)(i % NumberOfTiles) / (float)NumberOfTiles;
         n += PC_Control;
         if (n >= 1)
         {
@@ -200,7 +200,7 @@ public class CH5_TimeSyncMinigame : Base_MG_ActionAnimator
 
     private float EvalUser(int i) // return value 0 - 1
     {
-        float n = (float)(i % 48) / (float)NumberOfTiles;
+        float n = (float)(i % NumberOfTiles) / (float)NumberOfTiles;
         n += User_Control;
         if (n >= 1)
         {

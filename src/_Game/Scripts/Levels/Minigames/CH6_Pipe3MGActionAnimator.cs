@@ -289,7 +289,7 @@ public sealed class CH6_Pipe3MGActionAnimator : Base_MG_ActionAnimator
             Single min = Mathf.Clamp(PipeSegments[i].CorrectZAngle - 10, 0, 360);
             Single max = Mathf.Clamp(PipeSegments[i].CorrectZAngle + 10, 0, 360);
 
-            if (!(repeat <= max && repeat >= min))
+            if (Mathf.Abs(Mathf.DeltaAngle(repeat, PipeSegments[i].CorrectZAngle)) > 10)
             {
                 return false;
             }
