@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -10,22 +9,6 @@ using Xunit;
 public class AudioTests : EngineTest
 {
     // ---- scene building ----
-
-    /// <summary>The scene's audio manager with its default audio object (a prefab: an active object under an inactive holder, so that only its copies run), awake.</summary>
-    static AudioManager NewAudioManager()
-    {
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        var prefab = new GameObject("AudioObject");
-        prefab.transform.SetParent(prefabs.transform);
-        prefab.AddComponent<AudioObject>().ObjectAudioSource.playOnAwake = false;
-        var go = new GameObject("AudioManager");
-        go.SetActive(false);
-        AudioManager manager = go.AddComponent<AudioManager>();
-        manager.DefaultAudioObject = prefab.GetComponent<AudioObject>();
-        go.SetActive(true);
-        return manager;
-    }
 
     /// <summary>Adds an audio item made from a clip, as the manager's editor does, and gives it back (the item the editor selects).</summary>
     static AudioItem AddItem(AudioManager manager, string clipName, float length)
@@ -39,55 +22,11 @@ public class AudioTests : EngineTest
         return Object.FindObjectsOfType<AudioObject>().Where(a => a.AudioItemName == itemName).ToArray();
     }
 
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
-    /// <summary>An object the logic finds by its ID, with the given components, awake.</summary>
-    static GameObject Identified(string name, params System.Type[] components)
+    /// <summary>An object the logic finds by its ID, with the given components, awake (the components manager made first if the scene has none).</summary>
+    static new GameObject Identified(string name, params System.Type[] components)
     {
         if (!ComponentsManager.InstanceExistsInScene()) new GameObject("Components", typeof(ComponentsManager));
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.AddComponent<IdentifiableComponent>().CompID = NewID(name);
-        foreach (System.Type type in components) go.AddComponent(type);
-        go.SetActive(true);
-        return go;
-    }
-
-    static ObjectID IDOf(GameObject go) { return go.GetComponent<IdentifiableComponent>().CompID; }
-
-    static T Node<T>() where T : BaseGUILogicNode { return ScriptableObject.CreateInstance<T>(); }
-
-    /// <summary>A started logic handler whose graph runs the nodes one after another on the custom signal.</summary>
-    static GraphicalLogicHandler Logic(string signal, params BaseGUILogicNode[] chain)
-    {
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = signal;
-        BaseGUILogicNode previous = verifier;
-        foreach (BaseGUILogicNode node in chain)
-        {
-            previous.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-            previous = node;
-        }
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        graph.EventVerifiers.Add(verifier);
-        var go = new GameObject("Logic " + signal);
-        go.SetActive(false);
-        var handler = go.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID("Logic " + signal);
-        handler.LogicGraphs.Add(graph);
-        go.SetActive(true);
-        Host.Frame();
-        return handler;
+        return EngineTest.Identified(name, components);
     }
 
     static void Signal(GraphicalLogicHandler handler, string signal) { LogicHandler.SendSignalToLogicHandler(handler.CompID, signal); }
@@ -106,23 +45,11 @@ public class AudioTests : EngineTest
         return pause;
     }
 
-    /// <summary>The mixer manager over a master mixer that exposes the four volumes, with its SFX group and game and paused snapshots; not yet awake.</summary>
-    static AudioMixerManager AddMixerManager(GameObject managers)
-    {
-        AudioMixer mixer = Host.CreateAudioMixer("Master", new Dictionary<string, float> { { "masterVol", 0f }, { "sfxVol", 0f }, { "musicVol", 0f }, { "ambientVol", 0f } });
-        var audio = managers.AddComponent<AudioMixerManager>();
-        audio.masterMixer = mixer;
-        audio.soundEffectsMixerGroup = Host.CreateAudioMixerGroup(mixer, "SFX");
-        audio.GameAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Game");
-        audio.GamePausedAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Paused");
-        return audio;
-    }
-
     static AudioMixerManager NewMixerManager()
     {
         var go = new GameObject("AudioMixer");
         go.SetActive(false);
-        AudioMixerManager audio = AddMixerManager(go);
+        AudioMixerManager audio = AddMixerManager(go, true);
         go.SetActive(true);
         return audio;
     }
@@ -242,8 +169,8 @@ public class AudioTests : EngineTest
         GameObject fan = Identified("Fan", typeof(AudibleObject));
         var playDoor = Node<PlayAudioLogicNode>();
         playDoor.AudioItemName = "door";
-        playDoor.PositionID = IDOf(spot);
-        playDoor.ParentID = IDOf(room);
+        playDoor.PositionID = ID(spot);
+        playDoor.ParentID = ID(room);
         var playTheme = Node<PlayAudioLogicNode>();
         playTheme.AudioType = AudioTypeEnum.Music;
         playTheme.AudioItemName = "theme";
@@ -252,10 +179,10 @@ public class AudioTests : EngineTest
         var stopTheme = Node<StopAudioLogicNode>();
         stopTheme.AudioType = AudioTypeEnum.Music;
         var changeClip = Node<AudioSourceClipChangeNode>();
-        changeClip.UnityAnimatorObjectID = IDOf(radio);
+        changeClip.UnityAnimatorObjectID = ID(radio);
         changeClip.ClipToPlay = Host.CreateAudioClip("jingle", 3f);
         var fanOff = Node<EnabledAudioLogicNode>();
-        fanOff.UnityAnimatorObjectID = IDOf(fan);
+        fanOff.UnityAnimatorObjectID = ID(fan);
         fanOff.IsEnabled = false;
         GraphicalLogicHandler play = Logic("play", playDoor, playTheme), stop = Logic("stop", stopDoor, stopTheme), change = Logic("change", changeClip, fanOff);
 
@@ -285,12 +212,9 @@ public class AudioTests : EngineTest
         Host.RegisterResource(LocalisationManager.LanguagePackDirectory + "EN", new TextAsset("<language name=\"English\" title=\"EN\"><item key=\"ON\">On</item></language>"));
         var managers = new GameObject("Managers");
         managers.SetActive(false);
-        AudioMixerManager audio = AddMixerManager(managers);
+        AudioMixerManager audio = AddMixerManager(managers, true);
         audio.SoundIntensityCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.75f), new Keyframe(1f, 1f));
-        var localisation = managers.AddComponent<LocalisationManager>();
-        var font = new SeriallizableWrapperTMProFontAsset();
-        font.languageTitle.Add("EN");
-        SetField(localisation, "fontAssets", new List<SeriallizableWrapperTMProFontAsset> { font });
+        AddLocalisation(managers);
         managers.AddComponent<ProfileManager>();
         managers.SetActive(true);
 
@@ -384,12 +308,7 @@ public class AudioTests : EngineTest
         AddItem(manager, "hiss", 5f);
         AddItem(manager, "song_a", 3f);
         AddItem(manager, "song_b", 3f);
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>();
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
+        GameManagers();
         var room = new GameObject("Room").transform;
 
         var door = new GameObject("Door");

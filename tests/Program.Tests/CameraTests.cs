@@ -4,13 +4,6 @@ using Xunit;
 
 public class CameraTests : EngineTest
 {
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
     // The managers a game scene holds (input, stages, camera) and the main camera.
     static CameraPrimary BuildCameraScene(StageControl startingStage = null, System.Action<CameraPrimary> wire = null)
     {
@@ -45,17 +38,6 @@ public class CameraTests : EngineTest
         return stage;
     }
 
-    static StageControl NewStageControl(Stage stage)
-    {
-        var stageObject = new GameObject(stage.StageName);
-        stageObject.SetActive(false);
-        StageControl control = stageObject.AddComponent<StageControl>();
-        control.CompID = NewID(stage.StageName);
-        control.ControledStage = stage;
-        stageObject.SetActive(true);
-        return control;
-    }
-
     // A speed data whose follow speed is the same at every distance.
     static CameraSpeedData ConstantSpeed(float metresPerSecond)
     {
@@ -73,7 +55,7 @@ public class CameraTests : EngineTest
         stage.CameraConstraint = constraint;
         stage.NoSmoothingSource = !smoothing;
         stage.NoSmoothingTarget = !smoothing;
-        StageControl control = NewStageControl(stage);
+        StageControl control = NewStageControl(stage, false);
         control.SingleObject = target;
         CameraPrimary camera = BuildCameraScene(control);
         Host.Frame();
@@ -98,11 +80,6 @@ public class CameraTests : EngineTest
         primary.CameraForInventoryBck = NewSecondaryCamera(primary, "Inventory background camera");
     }
 
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     static Vector3 ViewFrom(Vector3 target, float horizontal, float vertical, float distance)
     {
         return target - Quaternion.Euler(vertical, horizontal, 0f) * Vector3.forward * distance;
@@ -113,56 +90,7 @@ public class CameraTests : EngineTest
         return new Touch { fingerId = 0, position = new Vector2(x, y), phase = phase, tapCount = 1 };
     }
 
-    static void Touches(params Touch[] touches)
-    {
-        Host.SetTouches(touches);
-        Host.Frame();
-    }
-
-    static GameObject NewMarker(string name)
-    {
-        var marker = new GameObject(name);
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID(name);
-        marker.SetActive(true);
-        return marker;
-    }
-
-    static GameObjectManipulationLogicNode Deactivate(GameObject target)
-    {
-        var node = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        node.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        node.ListOfIDObjects.List.Add(target.GetComponent<IdentifiableComponent>().CompID);
-        return node;
-    }
-
-    // A logic handler in the scene whose graph starts `first` on the custom signal.
-    static GraphicalLogicHandler NewLogicHandler(params (string signal, BaseGUILogicNode first)[] starts)
-    {
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        foreach (var (signal, first) in starts)
-        {
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            verifier.SlotOut1.Add(new LogicTransition(first, NodeSlotEnum.S1));
-            graph.EventVerifiers.Add(verifier);
-        }
-        var handlerObject = new GameObject("Logic");
-        handlerObject.SetActive(false);
-        var handler = handlerObject.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID("Logic");
-        handler.LogicGraphs.Add(graph);
-        handlerObject.SetActive(true);
-        return handler;
-    }
-
     static void Signal(GraphicalLogicHandler handler, string signal) { LogicHandler.SendSignalToLogicHandler(handler.CompID, signal); }
-
-    static T Then<T>(BaseGUILogicNode node, T next, NodeSlotEnum slot = NodeSlotEnum.S1) where T : BaseGUILogicNode
-    {
-        (slot == NodeSlotEnum.S1 ? node.SlotOut1 : node.SlotOut2).Add(new LogicTransition(next, NodeSlotEnum.S1));
-        return next;
-    }
 
     static void AssertAbout(float expected, float actual, float tolerance)
     {
@@ -187,10 +115,10 @@ public class CameraTests : EngineTest
         window.UseGlobalSpeedDataAsFinal = false;
         window.FinalSpeedData = ConstantSpeed(1f);
         hall.Transitions.Add(new Transition { Destination = window, UseGlobalSpeedData = false });
-        StageControl hallControl = NewStageControl(hall);
+        StageControl hallControl = NewStageControl(hall, false);
         hallControl.SingleObject = new GameObject("Statue").transform;
         hallControl.SingleObject.position = new Vector3(0f, 1f, 0f);
-        StageControl windowControl = NewStageControl(window);
+        StageControl windowControl = NewStageControl(window, false);
         var curve = new GameObject("Window curve").AddComponent<BezierCurve>();
         curve.points.Add(new BezierCurve.BezierPoint { position = new Vector3(0f, 1f, 5f) });
         curve.points.Add(new BezierCurve.BezierPoint { position = new Vector3(4f, 1f, 5f) });
@@ -259,9 +187,9 @@ public class CameraTests : EngineTest
         constraint.HorizontalDefault = 20f;
         constraint.VerticalDefault = 10f;
         CameraPrimary camera = BuildAroundTargetScene(new GameObject("Statue").transform, constraint, 2f);
-        GameObject inView = NewMarker("in view"), outOfView = NewMarker("out of view"), reached = NewMarker("reached");
-        GameObject inBounds = NewMarker("in bounds"), outOfBounds = NewMarker("out of bounds");
-        var bounds = NewMarker("Bounds").AddComponent<BoxCollider>();
+        GameObject inView = Marker("in view"), outOfView = Marker("out of view"), reached = Marker("reached");
+        GameObject inBounds = Marker("in bounds"), outOfBounds = Marker("out of bounds");
+        var bounds = Marker("Bounds").AddComponent<BoxCollider>();
         bounds.transform.position = ViewFrom(Vector3.zero, 45f, 10f, 2f);
         bounds.enabled = false;
         var item = ScriptableObject.CreateInstance<InventoryObject>();
@@ -353,7 +281,7 @@ public class CameraTests : EngineTest
         var graph = ScriptableObject.CreateInstance<StagesGraph>();
         Stage stage = NewStage(graph, "Corridor", StageTypeEnum.SourceCurveTargetObject, CameraTypeEnum.FromSourceToTargetWorld);
         stage.SourcePhaseAnimationData = ScriptableObject.CreateInstance<PhaseAnimationData>();
-        StageControl control = NewStageControl(stage);
+        StageControl control = NewStageControl(stage, false);
         control.SourceCurve = new GameObject("Corridor curve").AddComponent<BezierCurve>();
         control.SourceCurve.points.Add(new BezierCurve.BezierPoint { position = new Vector3(0f, 0f, -4f) });
         control.SourceCurve.points.Add(new BezierCurve.BezierPoint { position = new Vector3(4f, 0f, -4f) });
@@ -542,7 +470,7 @@ public class CameraTests : EngineTest
         AssertNear(new Vector3(0f, 0f, -4f), camera.transform.position);
         var head = new GameObject("Head").AddComponent<FollowCameraSource>();
         head.transform.position = new Vector3(4f, 0f, 0f);
-        GameObject shelf = NewMarker("Shelf");
+        GameObject shelf = Marker("Shelf");
         shelf.SetActive(false);
         shelf.transform.position = new Vector3(1f, 0f, 0f);
         shelf.AddComponent<BoxCollider>();

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Touch input and dragging action objects; the scene-building helpers here serve ActionAnimatorTests too.</summary>
+/// <summary>Touch input and dragging action objects; the scene-building helpers here serve ActionAnimatorTests and the minigame tests too.</summary>
 public class InputTests : EngineTest
 {
     internal static Touch T(int finger, float x, float y, TouchPhase phase, int tapCount = 1)
@@ -14,19 +14,6 @@ public class InputTests : EngineTest
     internal static void Near(Vector3 expected, Vector3 actual)
     {
         Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + ", was " + actual);
-    }
-
-    internal static void Touches(params Touch[] touches)
-    {
-        Host.SetTouches(touches);
-        Host.Frame();
-    }
-
-    internal static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
     }
 
     /// <summary>The managers and a main camera at (0, 0, -10) looking along +z at a 1000x1000 screen.</summary>
@@ -127,24 +114,6 @@ public class InputTests : EngineTest
         Touches();
     }
 
-    /// <summary>An active object with an ID, for the logic graphs to switch off.</summary>
-    internal static GameObject Marker(string id)
-    {
-        var marker = new GameObject(id);
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID(id);
-        marker.SetActive(true);
-        return marker;
-    }
-
-    internal static GameObjectManipulationLogicNode Deactivate(GameObject marker)
-    {
-        var deactivate = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        deactivate.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        deactivate.ListOfIDObjects.List.Add(marker.GetComponent<IdentifiableComponent>().CompID);
-        return deactivate;
-    }
-
     /// <summary>The verifier, when it lets an event through, deactivates the marker.</summary>
     internal static void When(LogicGraph graph, BaseGUILogicNode verifier, GameObject marker)
     {
@@ -167,26 +136,6 @@ public class InputTests : EngineTest
         Host.Frame();
     }
 
-    internal static GraphicalLogicHandler Handler(string id, LogicGraph graph, bool stage = false)
-    {
-        var handlerObject = new GameObject(id);
-        handlerObject.SetActive(false);
-        var handler = handlerObject.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID(id);
-        handler.LogicGraphs.Add(graph);
-        if (stage)
-        {
-            handlerObject.AddComponent<StageControl>();
-            var stageManagerObject = new GameObject("StageManager");
-            stageManagerObject.SetActive(false);
-            var stageManager = stageManagerObject.AddComponent<StageManager>();
-            typeof(StageManager).GetField("_currentStageControl", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(stageManager, handlerObject.GetComponent<StageControl>());
-            stageManagerObject.SetActive(true);
-        }
-        handlerObject.SetActive(true);
-        return handler;
-    }
-
     internal static SimpleAnimatorTriggerEventVerifier OnTrigger(AnimatorTriggerTypeEnum type)
     {
         var verifier = ScriptableObject.CreateInstance<SimpleAnimatorTriggerEventVerifier>();
@@ -205,13 +154,14 @@ public class InputTests : EngineTest
         return verifier;
     }
 
-    internal static PhaseInfo Phase(float phase, float range)
+    /// <summary>Angular data fast enough to follow the finger at once and to snap quickly; its inertia slows a let-go animator by 360 degrees a second.</summary>
+    internal static AnimatorMovableAngularData FastTurning()
     {
-        var info = ScriptableObject.CreateInstance<PhaseInfo>();
-        info.Phase = phase;
-        info.RangePlus = range;
-        info.RangeMinus = range;
-        return info;
+        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
+        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
+        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
+        data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 360);
+        return data;
     }
 
     /// <summary>A wheel turning about z at the origin (0 to 120 degrees) with the handle on it at (1, 0, 0).</summary>
@@ -228,21 +178,13 @@ public class InputTests : EngineTest
         wheel.AnimationPivot = pivot.transform;
         wheel.UpType = AngularUpTypeEnum.UpIs_Z;
         wheel.EndAngle = endAngle;
-        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
-        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
-        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
-        data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 360);
+        var data = FastTurning();
         wheel.AnimatorData_MovableAngular = data;
         wheel.AnimatorData_MovableSimple = data;
         handle.RecieverAnimators.Add(wheel);
         handle.gameObject.SetActive(true);
         wheelObject.SetActive(true);
         return wheel;
-    }
-    /// <summary>Sets a serialized field that has no property, as the scene file does.</summary>
-    internal static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
     }
 
     internal static Animator AnimatorOn(string name)
@@ -261,13 +203,107 @@ public class InputTests : EngineTest
     internal static GraphicalLogicHandler SignalHandler(string id, params (string signal, GameObject marker)[] reactions)
     {
         var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        foreach (var (signal, marker) in reactions)
+        foreach (var (signal, marker) in reactions) When(graph, Chain(signal), marker);
+        return Handler(id, graph);
+    }
+
+    // ---- minigames (the helpers the minigame tests share) ----
+
+    /// <summary>A handle one unit right of its pivot (its parent), the pivot at the centre.</summary>
+    internal static ActionObject HandleOnPivot(string name, Vector3 centre)
+    {
+        ActionObject handle = Handle(name + "Handle");
+        var pivot = new GameObject(name + "Pivot");
+        pivot.transform.position = centre;
+        handle.transform.SetParent(pivot.transform);
+        handle.transform.localPosition = new Vector3(1, 0, 0);
+        return handle;
+    }
+
+    internal static ActionObject HandleAt(string name, Vector3 position)
+    {
+        ActionObject handle = Handle(name);
+        handle.transform.position = position;
+        return handle;
+    }
+
+    /// <summary>Drags finger 0 from one world point to another and lifts it there.</summary>
+    internal static void DragAndLift(Camera camera, Vector3 from, Vector3 to)
+    {
+        Drag(camera, from, to);
+        Lift(camera, to);
+    }
+
+    /// <summary>The point at the angle (degrees about z) on the unit circle round the centre, half a unit in front of it.</summary>
+    internal static Vector3 OnCircle(Vector3 centre, float angle)
+    {
+        double radians = angle * System.Math.PI / 180;
+        return centre + new Vector3((float)System.Math.Cos(radians), (float)System.Math.Sin(radians), -0.5f);
+    }
+
+    /// <summary>Takes the dial's handle, drags it round the dial's centre to the given angle, holds it still a frame, lets go and lets it snap.</summary>
+    internal static void Turn(Camera camera, ActionAnimatorTriggerMovableAngular dial, float to)
+    {
+        Vector3 centre = dial.AnimationPivot.position;
+        float from = dial.CurrentAngle;
+        int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(to - from) / 10f));
+        Touches(At(camera, 0, OnCircle(centre, from), TouchPhase.Began));
+        for (int i = 1; i <= steps; i++) Touches(At(camera, 0, OnCircle(centre, Mathf.Lerp(from, to, (float)i / steps)), TouchPhase.Moved));
+        Host.Frame();
+        Lift(camera, OnCircle(centre, to));
+        Host.RunFor(0.5f);
+    }
+
+    /// <summary>A minigame with its ID, whose end signal is "solved"; not yet active.</summary>
+    internal static T Minigame<T>(string name) where T : Base_MG_ActionAnimator
+    {
+        var minigameObject = new GameObject(name);
+        minigameObject.SetActive(false);
+        T minigame = minigameObject.AddComponent<T>();
+        minigame.CompID = NewID(name);
+        minigame.MgEndSignalValue = "solved";
+        return minigame;
+    }
+
+    internal static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, params string[] signals)
+    {
+        return MinigameLogic(minigame, ScriptableObject.CreateInstance<LogicGraph>(), signals);
+    }
+
+    internal static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, LogicGraph graph, params string[] signals)
+    {
+        return MinigameLogic(minigame, graph, new[] { MinigameOperationEnum.Enter }, signals);
+    }
+
+    /// <summary>The minigame's logic handler running the graph: the signal of each operation ("enter", "exit") runs the minigame node; each listed signal, when it comes, deactivates its marker.</summary>
+    internal static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, LogicGraph graph, MinigameOperationEnum[] operations, params string[] signals)
+    {
+        foreach (var operation in operations)
         {
             var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            When(graph, verifier, marker);
+            verifier.CustomSignal = operation.ToString().ToLower();
+            var node = ScriptableObject.CreateInstance<MinigameOperationLogicNode>();
+            node.MinigameID = minigame.CompID;
+            node.MinigameOperation = operation;
+            verifier.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
+            graph.EventVerifiers.Add(verifier);
         }
-        return Handler(id, graph);
+        return MarkerLogic(minigame, "MinigameLogic", graph, signals);
+    }
+
+    /// <summary>The minigame's logic handler (for its end and custom signals) running the graph: each listed signal, when it comes, deactivates its marker.</summary>
+    internal static Dictionary<string, GameObject> MarkerLogic(Base_MG_ActionAnimator minigame, string handlerID, LogicGraph graph, params string[] signals)
+    {
+        var markers = new Dictionary<string, GameObject>();
+        foreach (string signal in signals)
+        {
+            markers[signal] = Marker("Got " + signal);
+            When(graph, Chain(signal), markers[signal]);
+        }
+        GraphicalLogicHandler handler = Handler(handlerID, graph);
+        minigame.MgEndLogicHandlerID = handler.CompID;
+        minigame.LogicHandlerIDForCustomSignals = handler.CompID;
+        return markers;
     }
 
     [Fact]

@@ -6,13 +6,6 @@ using Xunit;
 
 public class LogicFlowTests : EngineTest
 {
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
     // a graphical logic handler as a scene holds it: registered under its ID, one graph per verifier
     static GraphicalLogicHandler NewHandler(string id, params BaseGUILogicNode[] verifiers)
     {
@@ -33,46 +26,18 @@ public class LogicFlowTests : EngineTest
     // an ID'd object in the scene; the returned node deactivates it, so an active object tells that the node was not reached
     static GameObjectManipulationLogicNode Deactivates(out GameObject marker, string id)
     {
-        marker = new GameObject(id);
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID(id);
-        marker.SetActive(true);
-        var node = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        node.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        node.ListOfIDObjects.List.Add(marker.GetComponent<IdentifiableComponent>().CompID);
-        return node;
+        marker = Marker(id);
+        return Deactivate(marker);
     }
 
-    static T Then<T>(BaseGUILogicNode from, T to, NodeSlotEnum outSlot = NodeSlotEnum.S1) where T : BaseGUILogicNode
-    {
-        switch (outSlot)
-        {
-            case NodeSlotEnum.S1: from.SlotOut1.Add(new LogicTransition(to, NodeSlotEnum.S1)); break;
-            case NodeSlotEnum.S2: from.SlotOut2.Add(new LogicTransition(to, NodeSlotEnum.S1)); break;
-            case NodeSlotEnum.S3: from.SlotOut3.Add(new LogicTransition(to, NodeSlotEnum.S1)); break;
-            case NodeSlotEnum.S4: from.SlotOut4.Add(new LogicTransition(to, NodeSlotEnum.S1)); break;
-        }
-        return to;
-    }
-
-    static CustomSignalEventVerifier OnSignal(string signal)
-    {
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = signal;
-        return verifier;
-    }
+    static CustomSignalEventVerifier OnSignal(string signal) { return Chain(signal); }
 
     // the stage manager's current stage, set as the scene's serialized field sets it
     static GraphicalLogicHandler CurrentStage(string id, params BaseGUILogicNode[] verifiers)
     {
         GraphicalLogicHandler handler = NewHandler(id, verifiers);
         handler.gameObject.AddComponent<StageControl>();
-        var managerObject = new GameObject("StageManager");
-        managerObject.SetActive(false);
-        StageManager stageManager = managerObject.AddComponent<StageManager>();
-        typeof(StageManager).GetField("_currentStageControl", BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(stageManager, handler.GetComponent<StageControl>());
-        managerObject.SetActive(true);
+        CurrentStageManager(handler.GetComponent<StageControl>());
         return handler;
     }
 
@@ -149,14 +114,6 @@ public class LogicFlowTests : EngineTest
 
         LogicHandler.SendSignalToLogicHandler(self.CompID, "go-self");
         Assert.False(selfReached.activeSelf);
-    }
-
-    static PhaseInfo Phase(float phase, float range)
-    {
-        var phaseInfo = ScriptableObject.CreateInstance<PhaseInfo>();
-        phaseInfo.Phase = phase;
-        phaseInfo.RangePlus = phaseInfo.RangeMinus = range;
-        return phaseInfo;
     }
 
     [Fact]

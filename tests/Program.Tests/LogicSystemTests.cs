@@ -3,13 +3,6 @@ using Xunit;
 
 public class LogicSystemTests : EngineTest
 {
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
     [Fact]
     public void ASignalRunsTheGraphAndTheDelayNodePassesOnOnlyAfterItsTime()
     {

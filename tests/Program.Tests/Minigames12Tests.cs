@@ -9,29 +9,7 @@ public class Minigames12Tests : EngineTest
     /// <summary>The minigame's logic handler: "enter"/"exit" run the minigame node; each listed signal, when it comes, deactivates its marker.</summary>
     static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, params string[] signals)
     {
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        foreach (var operation in new[] { MinigameOperationEnum.Enter, MinigameOperationEnum.Exit })
-        {
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = operation.ToString().ToLower();
-            var node = ScriptableObject.CreateInstance<MinigameOperationLogicNode>();
-            node.MinigameID = minigame.CompID;
-            node.MinigameOperation = operation;
-            verifier.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-            graph.EventVerifiers.Add(verifier);
-        }
-        var markers = new Dictionary<string, GameObject>();
-        foreach (string signal in signals)
-        {
-            markers[signal] = Marker("Got " + signal);
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            When(graph, verifier, markers[signal]);
-        }
-        GraphicalLogicHandler handler = Handler("MinigameLogic", graph);
-        minigame.MgEndLogicHandlerID = handler.CompID;
-        minigame.LogicHandlerIDForCustomSignals = handler.CompID;
-        return markers;
+        return InputTests.MinigameLogic(minigame, ScriptableObject.CreateInstance<LogicGraph>(), new[] { MinigameOperationEnum.Enter, MinigameOperationEnum.Exit }, signals);
     }
 
     static void Signal(Base_MG_ActionAnimator minigame, string signal)
@@ -40,34 +18,10 @@ public class Minigames12Tests : EngineTest
         Host.Frame();
     }
 
-    static T Minigame<T>(string name) where T : Base_MG_ActionAnimator
-    {
-        var minigameObject = new GameObject(name);
-        minigameObject.SetActive(false);
-        T minigame = minigameObject.AddComponent<T>();
-        minigame.CompID = NewID(name);
-        minigame.MgEndSignalValue = "solved";
-        return minigame;
-    }
-
-    static ActionObject HandleAt(string name, Vector3 position)
-    {
-        ActionObject handle = Handle(name);
-        handle.transform.position = position;
-        return handle;
-    }
-
     /// <summary>An inertia that stops a let-go animator in one frame.</summary>
     static NormalizedXYCurve StopAtOnce()
     {
         return new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 1e6f);
-    }
-
-    /// <summary>Drags finger 0 from one world point to another and lifts it there.</summary>
-    static void DragAndLift(Camera camera, Vector3 from, Vector3 to)
-    {
-        Drag(camera, from, to);
-        Lift(camera, to);
     }
 
     [Fact]
@@ -118,9 +72,7 @@ public class Minigames12Tests : EngineTest
         spinner.EndAngle = 360f;
         spinner.Looped = true;
         spinner.InitPhase = initPhase;
-        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
-        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
-        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
+        var data = FastTurning();
         data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 0), 1, 0);
         spinner.AnimatorData_MovableAngular = data;
         spinner.AnimatorData_MovableSimple = data;

@@ -14,17 +14,7 @@ public class Minigames3Tests : EngineTest
 
     static Dictionary<string, GameObject> EndLogic(Base_MG_ActionAnimator minigame, LogicGraph graph, params string[] signals)
     {
-        var markers = new Dictionary<string, GameObject>();
-        foreach (string signal in signals)
-        {
-            markers[signal] = Marker("Got " + signal);
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            When(graph, verifier, markers[signal]);
-        }
-        GraphicalLogicHandler handler = Handler(minigame.name + "Logic", graph);
-        minigame.MgEndLogicHandlerID = handler.CompID;
-        minigame.LogicHandlerIDForCustomSignals = handler.CompID;
+        Dictionary<string, GameObject> markers = MarkerLogic(minigame, minigame.name + "Logic", graph, signals);
         minigame.MgEndSignalValue = signals[0];
         return markers;
     }
@@ -34,19 +24,6 @@ public class Minigames3Tests : EngineTest
         var minigameObject = new GameObject(name);
         minigameObject.SetActive(false);
         return minigameObject.AddComponent<T>();
-    }
-
-    static ActionObject HandleAt(string name, Vector3 position)
-    {
-        ActionObject handle = Handle(name);
-        handle.transform.position = position;
-        return handle;
-    }
-
-    static void DragAndLift(Camera camera, Vector3 from, Vector3 to)
-    {
-        Drag(camera, from, to);
-        Lift(camera, to);
     }
 
     /// <summary>An element of a serialized list (a [Serializable] class nested in the minigame), its fields set as the scene file does.</summary>
@@ -95,21 +72,14 @@ public class Minigames3Tests : EngineTest
     /// <summary>A dial turning about z (0 to endAngle) around its centre, its handle at radius 1, fast enough to follow the finger; not yet active.</summary>
     static ActionAnimatorTriggerMovableAngular Dial(string name, Vector3 centre, float endAngle = 360f)
     {
-        ActionObject handle = Handle(name + "Handle");
-        var pivot = new GameObject(name + "Pivot");
-        pivot.transform.position = centre;
-        handle.transform.SetParent(pivot.transform);
-        handle.transform.localPosition = new Vector3(1, 0, 0);
+        ActionObject handle = HandleOnPivot(name, centre);
         handle.RecieverAnimators.Add(Minigame<ActionAnimatorTriggerMovableAngular>(name));
         var dial = (ActionAnimatorTriggerMovableAngular)handle.RecieverAnimators[0];
         dial.AnimatedActionObject = handle;
-        dial.AnimationPivot = pivot.transform;
+        dial.AnimationPivot = handle.transform.parent;
         dial.UpType = AngularUpTypeEnum.UpIs_Z;
         dial.EndAngle = endAngle;
-        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
-        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
-        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
-        data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 360);
+        var data = FastTurning();
         data.MinimalSnappingMovement = 0.01f;
         dial.AnimatorData_MovableAngular = data;
         dial.AnimatorData_MovableSimple = data;
@@ -120,25 +90,6 @@ public class Minigames3Tests : EngineTest
     {
         animator.AnimatedActionObject.gameObject.SetActive(true);
         animator.gameObject.SetActive(true);
-    }
-
-    static Vector3 OnCircle(Vector3 centre, float angle)
-    {
-        double radians = angle * System.Math.PI / 180;
-        return centre + new Vector3((float)System.Math.Cos(radians), (float)System.Math.Sin(radians), -0.5f);
-    }
-
-    /// <summary>Takes the dial's handle, drags it round the centre to the given angle, holds it still a frame, lets go and lets it snap.</summary>
-    static void Turn(Camera camera, ActionAnimatorTriggerMovableAngular dial, float to)
-    {
-        Vector3 centre = dial.AnimationPivot.position;
-        float from = dial.CurrentAngle;
-        int steps = System.Math.Max(1, (int)System.Math.Ceiling(System.Math.Abs(to - from) / 10f));
-        Touches(At(camera, 0, OnCircle(centre, from), TouchPhase.Began));
-        for (int i = 1; i <= steps; i++) Touches(At(camera, 0, OnCircle(centre, from + (to - from) * i / steps), TouchPhase.Moved));
-        Host.Frame();
-        Lift(camera, OnCircle(centre, to));
-        Host.RunFor(0.5f);
     }
 
     /// <summary>Snaps every quarter turn.</summary>

@@ -6,45 +6,6 @@ using static InputTests;
 /// <summary>The minigames of chapter 4, entered by the minigame node and played as the player does.</summary>
 public class Minigames4Tests : EngineTest
 {
-    static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, params string[] signals)
-    {
-        return MinigameLogic(minigame, ScriptableObject.CreateInstance<LogicGraph>(), signals);
-    }
-
-    /// <summary>The minigame's logic handler running the graph: "enter" runs the minigame node; each listed signal, when it comes, deactivates its marker.</summary>
-    static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, LogicGraph graph, params string[] signals)
-    {
-        var enter = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        enter.CustomSignal = "enter";
-        var node = ScriptableObject.CreateInstance<MinigameOperationLogicNode>();
-        node.MinigameID = minigame.CompID;
-        node.MinigameOperation = MinigameOperationEnum.Enter;
-        enter.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-        graph.EventVerifiers.Add(enter);
-        var markers = new Dictionary<string, GameObject>();
-        foreach (string signal in signals)
-        {
-            markers[signal] = Marker("Got " + signal);
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            When(graph, verifier, markers[signal]);
-        }
-        GraphicalLogicHandler handler = Handler("MinigameLogic", graph);
-        minigame.MgEndLogicHandlerID = handler.CompID;
-        minigame.LogicHandlerIDForCustomSignals = handler.CompID;
-        return markers;
-    }
-
-    static T Minigame<T>(string name) where T : Base_MG_ActionAnimator
-    {
-        var minigameObject = new GameObject(name);
-        minigameObject.SetActive(false);
-        T minigame = minigameObject.AddComponent<T>();
-        minigame.CompID = NewID(name);
-        minigame.MgEndSignalValue = "solved";
-        return minigame;
-    }
-
     /// <summary>Activates the minigame and enters it through its logic handler.</summary>
     static void Enter(Base_MG_ActionAnimator minigame)
     {
@@ -52,13 +13,6 @@ public class Minigames4Tests : EngineTest
         Host.Frame();
         LogicHandler.SendSignalToLogicHandler(minigame.MgEndLogicHandlerID, "enter");
         Host.Frame();
-    }
-
-    static ActionObject HandleAt(string name, Vector3 position)
-    {
-        ActionObject handle = Handle(name);
-        handle.transform.position = position;
-        return handle;
     }
 
     static BoxCollider Box(string name, Vector3 position, Vector3 size)
@@ -69,35 +23,15 @@ public class Minigames4Tests : EngineTest
         return box.GetComponent<BoxCollider>();
     }
 
-    /// <summary>Drags finger 0 from one world point to another and lifts it there.</summary>
-    static void DragAndLift(Camera camera, Vector3 from, Vector3 to)
-    {
-        Drag(camera, from, to);
-        Lift(camera, to);
-    }
-
-    static AnimatorMovableAngularData FastTurning()
-    {
-        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
-        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
-        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
-        data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 360);
-        return data;
-    }
-
     /// <summary>A dial turning about z (0 to endAngle) around its centre, its handle at radius 1; not yet active.</summary>
     static ActionAnimatorTriggerMovableAngular Dial(string name, Vector3 centre, float endAngle = 360f)
     {
-        ActionObject handle = Handle(name + "Handle");
-        var pivot = new GameObject(name + "Pivot");
-        pivot.transform.position = centre;
-        handle.transform.SetParent(pivot.transform);
-        handle.transform.localPosition = new Vector3(1, 0, 0);
+        ActionObject handle = HandleOnPivot(name, centre);
         var dialObject = new GameObject(name);
         dialObject.SetActive(false);
         var dial = dialObject.AddComponent<ActionAnimatorTriggerMovableAngular>();
         dial.AnimatedActionObject = handle;
-        dial.AnimationPivot = pivot.transform;
+        dial.AnimationPivot = handle.transform.parent;
         dial.UpType = AngularUpTypeEnum.UpIs_Z;
         dial.EndAngle = endAngle;
         dial.AnimatorData_MovableAngular = FastTurning();
@@ -112,25 +46,6 @@ public class Minigames4Tests : EngineTest
         dial.AnimatedActionObject.gameObject.SetActive(true);
         dial.gameObject.SetActive(true);
         return dial;
-    }
-
-    static Vector3 OnCircle(Vector3 centre, float angle)
-    {
-        double radians = angle * System.Math.PI / 180;
-        return centre + new Vector3((float)System.Math.Cos(radians), (float)System.Math.Sin(radians), -0.5f);
-    }
-
-    /// <summary>Takes the dial's handle, drags it round the dial's centre to the given angle, holds it still a frame and lets go.</summary>
-    static void Turn(Camera camera, ActionAnimatorTriggerMovableAngular dial, float to)
-    {
-        Vector3 centre = dial.AnimationPivot.position;
-        float from = dial.CurrentAngle;
-        int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(to - from) / 10f));
-        Touches(At(camera, 0, OnCircle(centre, from), TouchPhase.Began));
-        for (int i = 1; i <= steps; i++) Touches(At(camera, 0, OnCircle(centre, Mathf.Lerp(from, to, (float)i / steps)), TouchPhase.Moved));
-        Host.Frame();
-        Lift(camera, OnCircle(centre, to));
-        Host.RunFor(0.5f);
     }
 
     [Fact]

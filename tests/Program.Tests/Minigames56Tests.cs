@@ -6,45 +6,10 @@ using static InputTests;
 /// <summary>The minigames of chapters 5 and 6, entered by the minigame node and played as the player does.</summary>
 public class Minigames56Tests : EngineTest
 {
-    /// <summary>The minigame's logic handler: "enter" runs the minigame node; each listed signal, when it comes, deactivates its marker.</summary>
-    static Dictionary<string, GameObject> MinigameLogic(Base_MG_ActionAnimator minigame, params string[] signals)
-    {
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        var enter = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        enter.CustomSignal = "enter";
-        var node = ScriptableObject.CreateInstance<MinigameOperationLogicNode>();
-        node.MinigameID = minigame.CompID;
-        node.MinigameOperation = MinigameOperationEnum.Enter;
-        enter.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-        graph.EventVerifiers.Add(enter);
-        var markers = new Dictionary<string, GameObject>();
-        foreach (string signal in signals)
-        {
-            markers[signal] = Marker("Got " + signal);
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = signal;
-            When(graph, verifier, markers[signal]);
-        }
-        GraphicalLogicHandler handler = Handler("MinigameLogic", graph);
-        minigame.MgEndLogicHandlerID = handler.CompID;
-        minigame.LogicHandlerIDForCustomSignals = handler.CompID;
-        return markers;
-    }
-
     static void Enter(Base_MG_ActionAnimator minigame)
     {
         LogicHandler.SendSignalToLogicHandler(minigame.MgEndLogicHandlerID, "enter");
         Host.Frame();
-    }
-
-    static T Minigame<T>(string name) where T : Base_MG_ActionAnimator
-    {
-        var minigameObject = new GameObject(name);
-        minigameObject.SetActive(false);
-        T minigame = minigameObject.AddComponent<T>();
-        minigame.CompID = NewID(name);
-        minigame.MgEndSignalValue = "solved";
-        return minigame;
     }
 
     /// <summary>An angular animator turning a pivot at the given point about z from 0 to endAngle degrees, its handle one unit right of the pivot;
@@ -65,20 +30,11 @@ public class Minigames56Tests : EngineTest
         animator.UpType = AngularUpTypeEnum.UpIs_Z;
         animator.EndAngle = endAngle;
         animator.InitPhase = initPhase;
-        var data = ScriptableObject.CreateInstance<AnimatorMovableAngularData>();
-        data.Speed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 60);
-        data.SnapSpeed = new NormalizedXYCurve(AnimationCurve.Linear(0, 0, 1, 1), 180, 180 * 10);
-        data.Inertia = new NormalizedXYCurve(AnimationCurve.Linear(0, 1, 1, 1), 1, 360);
+        var data = FastTurning();
         data.MinimalSnappingMovement = 0.01f;
         animator.AnimatorData_MovableAngular = data;
         animator.AnimatorData_MovableSimple = data;
         return animator;
-    }
-
-    static Vector3 OnCircle(Vector3 centre, float degrees)
-    {
-        double radians = degrees * System.Math.PI / 180.0;
-        return centre + new Vector3((float)System.Math.Cos(radians), (float)System.Math.Sin(radians), -0.5f);
     }
 
     /// <summary>Drags a handle on a circle about the centre from one angle to another and lets it go, then lets it snap.</summary>

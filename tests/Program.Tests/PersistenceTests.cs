@@ -1,33 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.UI;
 using Xunit;
 
 public class PersistenceTests : EngineTest
 {
     // ---- scene building ----
-
-    /// <summary>The managers a scene holds for profiles (audio mixer, localisation with its English pack, profiles) on one object, not yet woken.</summary>
-    static GameObject ProfileManagers()
-    {
-        Host.RegisterResource(LocalisationManager.LanguagePackDirectory + "EN", new TextAsset("<language name=\"English\" title=\"EN\"><item key=\"hello\">Hello</item></language>"));
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        AudioMixer mixer = Host.CreateAudioMixer("Master", new Dictionary<string, float> { { "masterVol", 0f }, { "sfxVol", 0f }, { "musicVol", 0f }, { "ambientVol", 0f } });
-        var audio = managers.AddComponent<AudioMixerManager>();
-        audio.masterMixer = mixer;
-        audio.GameAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Game");
-        audio.GamePausedAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Paused");
-        var localisation = managers.AddComponent<LocalisationManager>();
-        var font = new SeriallizableWrapperTMProFontAsset();
-        font.languageTitle.Add("EN");
-        SetField(localisation, "fontAssets", new List<SeriallizableWrapperTMProFontAsset> { font });
-        managers.AddComponent<ProfileManager>();
-        return managers;
-    }
 
     /// <summary>Wakes the scene's objects and runs their first frame.</summary>
     static void Start(GameObject managers)
@@ -36,12 +15,7 @@ public class PersistenceTests : EngineTest
         Host.Frame();
     }
 
-    static ProfileManager StartProfileManagers()
-    {
-        GameObject managers = ProfileManagers();
-        Start(managers);
-        return managers.GetComponent<ProfileManager>();
-    }
+    static ProfileManager StartProfileManagers() { return StartProfiles(ProfileManagers()); }
 
     /// <summary>A previous run that made the profile and left it active; the next start is a fresh one.</summary>
     static void PlayedBefore(string profile, ProfileData.ProfileDataFlagsEnum flags, string savedStage)
@@ -79,30 +53,6 @@ public class PersistenceTests : EngineTest
         }
     }
 
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
-    static GameObject Identified(string id)
-    {
-        var go = new GameObject(id);
-        go.SetActive(false);
-        go.AddComponent<IdentifiableComponent>().CompID = NewID(id);
-        go.SetActive(true);
-        return go;
-    }
-
-    static GameObjectManipulationLogicNode Deactivate(GameObject target)
-    {
-        var node = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        node.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        node.ListOfIDObjects.List.Add(target.GetComponent<IdentifiableComponent>().CompID);
-        return node;
-    }
-
     /// <summary>Runs the node in a scene's logic graph on a custom signal; its out slots S1 and S2 each deactivate a marker object; gives the slot it went out of.</summary>
     static NodeSlotEnum RunNode(BaseGUILogicNode node)
     {
@@ -110,11 +60,7 @@ public class PersistenceTests : EngineTest
         GameObject s1 = Identified("S1 " + node.GetInstanceID()), s2 = Identified("S2 " + node.GetInstanceID());
         node.SlotOut1.Add(new LogicTransition(Deactivate(s1), NodeSlotEnum.S1));
         if (node.SlotOut2 != null) node.SlotOut2.Add(new LogicTransition(Deactivate(s2), NodeSlotEnum.S1));
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = "run";
-        verifier.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        graph.EventVerifiers.Add(verifier);
+        LogicGraph graph = Graph(Chain("run", node));
         var logic = new GameObject("Logic");
         logic.SetActive(false);
         var handler = logic.AddComponent<GraphicalLogicHandler>();
@@ -125,16 +71,6 @@ public class PersistenceTests : EngineTest
         LogicHandler.SendSignalToLogicHandler(handler.CompID, "run");
         Host.RunFor(0.1f);
         return !s1.activeSelf ? NodeSlotEnum.S1 : !s2.activeSelf ? NodeSlotEnum.S2 : NodeSlotEnum.None;
-    }
-
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static PersistenceBlock Block(string id, params PersistentScriptableObject[] objects)
-    {
-        return new PersistenceBlock { BlockID = id, PersistenceList = new List<PersistentScriptableObject>(objects) };
     }
 
     static T Persistent<T>() where T : PersistentScriptableObject { return ScriptableObject.CreateInstance<T>(); }

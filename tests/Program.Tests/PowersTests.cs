@@ -5,35 +5,6 @@ using Xunit;
 
 public class PowersTests : EngineTest
 {
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    static GameObject Identified(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        go.AddComponent<IdentifiableComponent>().CompID = NewID(name);
-        go.SetActive(true);
-        return go;
-    }
-
-    static GameObjectManipulationLogicNode Deactivate(GameObject go)
-    {
-        var node = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        node.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        node.ListOfIDObjects.List.Add(go.GetComponent<IdentifiableComponent>().CompID);
-        return node;
-    }
-
     // Manazery a aktualna stage (jej StageControl s logikou), ako ich drzi scena.
     static StageControl NewScene(Stage stage)
     {
@@ -56,13 +27,6 @@ public class PowersTests : EngineTest
         stageObject.SetActive(true);
         Host.Frame();
         return stageControl;
-    }
-
-    static LogicGraph Graph(params BaseGUILogicNode[] verifiers)
-    {
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        foreach (BaseGUILogicNode verifier in verifiers) graph.EventVerifiers.Add(verifier);
-        return graph;
     }
 
     static Animator PanelAnimator(Component c)

@@ -4,53 +4,17 @@ using Xunit;
 
 public class SceneNodeTests : EngineTest
 {
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
-    static ObjectID ID(GameObject gameObject) { return gameObject.GetComponent<IdentifiableComponent>().CompID; }
-
-    // An object of the scene with its IdentifiableComponent (and the given components), activated once wired.
-    static GameObject Identified(string name, params System.Type[] components)
-    {
-        var gameObject = new GameObject(name);
-        gameObject.SetActive(false);
-        gameObject.AddComponent<IdentifiableComponent>().CompID = NewID(name);
-        foreach (System.Type type in components) gameObject.AddComponent(type);
-        gameObject.SetActive(true);
-        return gameObject;
-    }
-
     // The components manager and a logic handler with one empty graph, as a scene holds them.
     static GraphicalLogicHandler NewHandler()
     {
         new GameObject("Managers", typeof(ComponentsManager));
-        var handlerObject = new GameObject("Logic");
-        handlerObject.SetActive(false);
-        GraphicalLogicHandler handler = handlerObject.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID("Logic");
-        handler.LogicGraphs.Add(ScriptableObject.CreateInstance<LogicGraph>());
-        handlerObject.SetActive(true);
+        GraphicalLogicHandler handler = Handler("Logic", ScriptableObject.CreateInstance<LogicGraph>());
         Host.Frame();
         return handler;
     }
 
     // The custom signal runs the nodes one after another (each from the previous one's out slot).
-    static void On(GraphicalLogicHandler handler, string signal, params BaseGUILogicNode[] chain)
-    {
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = signal;
-        BaseGUILogicNode previous = verifier;
-        foreach (BaseGUILogicNode node in chain)
-        {
-            previous.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-            previous = node;
-        }
-        handler.LogicGraphs[0].EventVerifiers.Add(verifier);
-    }
+    static void On(GraphicalLogicHandler handler, string signal, params BaseGUILogicNode[] chain) { handler.LogicGraphs[0].EventVerifiers.Add(Chain(signal, chain)); }
 
     static void Send(GraphicalLogicHandler handler, string signal) { LogicHandler.SendSignalToLogicHandler(handler.CompID, signal); }
 
@@ -74,12 +38,6 @@ public class SceneNodeTests : EngineTest
     static GameObjectManipulationLogicNode Manipulate(GameObjectManipulationOperationEnum operation, params GameObject[] objects)
     {
         return Node<GameObjectManipulationLogicNode>(n => { n.Operation = operation; n.ListOfIDObjects = List(objects); });
-    }
-
-    // A serialized field that has no property, set as the scene file sets it.
-    static void SetField(object target, string field, object value)
-    {
-        target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
     }
 
     static Material NewMaterial(string name, string property, float value)
@@ -136,12 +94,7 @@ public class SceneNodeTests : EngineTest
         control.ControledStage = stage;
         control.SingleObject = new GameObject(name + " view").transform;
         stageObject.SetActive(true);
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>().StartingStageControl = control;
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
+        GameManagers(control);
         return control;
     }
 

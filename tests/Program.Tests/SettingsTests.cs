@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -16,32 +14,12 @@ public class SettingsTests : EngineTest
 {
     // ---- scene building ----
 
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
-    static LocalisationKey Key(string key)
-    {
-        LocalisationKey localisationKey = ScriptableObject.CreateInstance<LocalisationKey>();
-        localisationKey.LocalKey = key;
-        return localisationKey;
-    }
-
-    static SeriallizableWrapperTMProFontAsset FontGroup(int group, params string[] languageTitles)
-    {
-        var fonts = new SeriallizableWrapperTMProFontAsset { groupIndex = group };
-        fonts.languageTitle.AddRange(languageTitles);
-        return fonts;
-    }
-
     /// <summary>The localisation manager as a scene holds it: English in font group 0, Slovak in group 1; no pack loaded yet.</summary>
     static LocalisationManager StartLocalisation()
     {
         var go = new GameObject("Localisation");
         go.SetActive(false);
-        LocalisationManager localisation = go.AddComponent<LocalisationManager>();
-        SetField(localisation, "fontAssets", new List<SeriallizableWrapperTMProFontAsset> { FontGroup(0, "EN"), FontGroup(1, "SK") });
+        LocalisationManager localisation = AddLocalisation(go, FontGroup(0, "EN"), FontGroup(1, "SK"));
         go.SetActive(true);
         return localisation;
     }
@@ -64,40 +42,13 @@ public class SettingsTests : EngineTest
     }
 
     /// <summary>The profile managers (audio mixer, localisation, profiles) started, with the given profile active.</summary>
-    static ProfileManager StartProfiles(string profile)
-    {
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        AudioMixer mixer = Host.CreateAudioMixer("Master", new Dictionary<string, float> { { "masterVol", 0f }, { "sfxVol", 0f }, { "musicVol", 0f }, { "ambientVol", 0f } });
-        var audio = managers.AddComponent<AudioMixerManager>();
-        audio.masterMixer = mixer;
-        audio.GameAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Game");
-        audio.GamePausedAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Paused");
-        LocalisationManager localisation = managers.AddComponent<LocalisationManager>();
-        SetField(localisation, "fontAssets", new List<SeriallizableWrapperTMProFontAsset> { FontGroup(0, "EN"), FontGroup(1, "SK") });
-        ProfileManager profiles = managers.AddComponent<ProfileManager>();
-        managers.SetActive(true);
-        Host.Frame();
-        profiles.AddNewPlayerProfile(profile);
-        profiles.ActivateAnotherProfile(profile);
-        return profiles;
-    }
-
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
+    static ProfileManager StartProfiles(string profile) { return StartProfiles(ProfileManagers(null, "Managers", FontGroup(0, "EN"), FontGroup(1, "SK")), profile); }
 
     /// <summary>The main menu's managers (components, input, stages, camera) and its one stage, whose graph deactivates the returned marker on the "credits" signal.</summary>
     static StageControl MenuStage(out GameObject marker)
     {
         new GameObject("Components", typeof(ComponentsManager));
-        marker = new GameObject("CreditsStarted");
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID("CreditsStarted");
-        marker.SetActive(true);
+        marker = Marker("CreditsStarted");
         var graph = ScriptableObject.CreateInstance<StagesGraph>();
         Stage stage = ScriptableObject.CreateInstance<Stage>();
         stage.StageName = "Menu";
@@ -113,22 +64,10 @@ public class SettingsTests : EngineTest
         control.CompID = NewID("Menu");
         control.ControledStage = stage;
         control.SingleObject = new GameObject("Menu view").transform;
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = "credits";
-        var deactivate = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        deactivate.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        deactivate.ListOfIDObjects.List.Add(marker.GetComponent<IdentifiableComponent>().CompID);
-        verifier.SlotOut1.Add(new LogicTransition(deactivate, NodeSlotEnum.S1));
-        var logic = ScriptableObject.CreateInstance<LogicGraph>();
-        logic.EventVerifiers.Add(verifier);
+        LogicGraph logic = Graph(Chain("credits", Deactivate(marker)));
         stageObject.SetActive(true);
         control.LogicHandler.LogicGraphs.Add(logic);
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>().StartingStageControl = control;
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
+        GameManagers(control);
         var camera = new GameObject("Main Camera");
         camera.SetActive(false);
         CameraPrimary primary = camera.AddComponent<CameraPrimary>();

@@ -7,13 +7,6 @@ public class StageTests : EngineTest
 {
     static int MarkerCount;
 
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
     // The managers a game scene holds: input, stages (with its own logic handler) and camera. ComponentsManager comes first, in its own object.
     static StageManager BuildManagers(StageControl startingStage, PersistentStageInfo stageInfo = null, LogicGraph ownGraph = null)
     {
@@ -29,77 +22,14 @@ public class StageTests : EngineTest
         return stageManager;
     }
 
-    static CameraPrimary BuildCamera()
-    {
-        var cameraObject = new GameObject("Main Camera");
-        cameraObject.SetActive(false);
-        CameraPrimary camera = cameraObject.AddComponent<CameraPrimary>();
-        camera.CameraForInventoryBck = NewSecondaryCamera("Inventory Camera", cameraObject.transform);
-        camera.CameraForSpecialObjects = NewSecondaryCamera("Special Objects Camera", cameraObject.transform);
-        camera.CameraForTimeShiftedObjects = NewSecondaryCamera("Time Shift Camera", cameraObject.transform);
-        cameraObject.SetActive(true);
-        return camera;
-    }
-
-    static CameraSecondary NewSecondaryCamera(string name, Transform parent)
-    {
-        var cameraObject = new GameObject(name);
-        cameraObject.transform.SetParent(parent);
-        return cameraObject.AddComponent<CameraSecondary>();
-    }
-
-    static Stage NewStage(StagesGraph graph, string name, float lightIntensity = 1f)
-    {
-        Stage stage = ScriptableObject.CreateInstance<Stage>();
-        stage.StageName = name;
-        stage.ParentGraph = graph;
-        stage.StageType = StageTypeEnum.SingleObject;
-        stage.CameraInfo = ScriptableObject.CreateInstance<CameraInfo>();
-        stage.CameraInfo.CameraType = CameraTypeEnum.AroundTargetWorld;
-        stage.CameraConstraint = ScriptableObject.CreateInstance<CameraDataConstrain>();
-        stage.StageLightData = ScriptableObject.CreateInstance<StageLightData>();
-        stage.StageLightData.Intensity = lightIntensity;
-        graph.Stages.Add(stage);
-        return stage;
-    }
-
-    static StageControl NewStageControl(Stage stage)
-    {
-        var stageObject = new GameObject(stage.StageName);
-        stageObject.SetActive(false);
-        StageControl control = stageObject.AddComponent<StageControl>();
-        control.CompID = NewID(stage.StageName);
-        control.ControledStage = stage;
-        control.SingleObject = new GameObject(stage.StageName + " view").transform;
-        stageObject.SetActive(true);
-        return control;
-    }
-
-    static GameObject NewMarker()
-    {
-        var marker = new GameObject("Marker " + ++MarkerCount);
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID(marker.name);
-        marker.SetActive(true);
-        return marker;
-    }
-
-    static GameObjectManipulationLogicNode Deactivate(GameObject target)
-    {
-        var node = ScriptableObject.CreateInstance<GameObjectManipulationLogicNode>();
-        node.Operation = GameObjectManipulationOperationEnum.Deactivate;
-        node.ListOfIDObjects.List.Add(target.GetComponent<IdentifiableComponent>().CompID);
-        return node;
-    }
+    static GameObject NewMarker() { return Marker("Marker " + ++MarkerCount); }
 
     // A logic graph whose verifier deactivates the returned marker when its event comes.
     static LogicGraph OnEvent(BaseGUILogicNode verifier, out GameObject marker)
     {
         marker = NewMarker();
         verifier.SlotOut1.Add(new LogicTransition(Deactivate(marker), NodeSlotEnum.S1));
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        graph.EventVerifiers.Add(verifier);
-        return graph;
+        return Graph(verifier);
     }
 
     static GameObject OnInternalCall(StageControl control, InternalCallEnum call)
@@ -130,11 +60,7 @@ public class StageTests : EngineTest
 
     static void Tap(Vector2 at)
     {
-        Host.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began });
-        Host.Frame();
-        Host.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended, tapCount = 1 });
-        Host.Frame();
-        Host.SetTouches();
+        TapAt(at);
         Host.RunFor(0.5f);
     }
 
@@ -152,7 +78,7 @@ public class StageTests : EngineTest
         GameObject deskEntered = OnInternalCall(deskControl, InternalCallEnum.StageEnter);
         var stageInfo = ScriptableObject.CreateInstance<PersistentStageInfo>();
         StageManager stageManager = BuildManagers(hallControl, stageInfo);
-        CameraPrimary camera = BuildCamera();
+        CameraPrimary camera = NewCamera(false);
         Host.Frame();
         Host.Frame();
         Assert.Same(hallControl, stageManager.CurrentStageControl);
@@ -339,7 +265,7 @@ public class StageTests : EngineTest
     {
         new GameObject("Components", typeof(ComponentsManager));
         StageManager stageManager = BuildManagers(null);
-        CameraPrimary camera = BuildCamera();
+        CameraPrimary camera = NewCamera(false);
         var audioObject = new GameObject("Audio Object", typeof(AudioObject));
         audioObject.GetComponent<AudioObject>().Is3DAmbientSound = true;
         var audioManager = new GameObject("Audio", typeof(AudioManager)).GetComponent<AudioManager>();
@@ -381,11 +307,7 @@ public class StageTests : EngineTest
     {
         var profiles = new GameObject("Profiles");
         profiles.SetActive(false);
-        var localisation = profiles.AddComponent<LocalisationManager>();
-        var font = new SeriallizableWrapperTMProFontAsset();
-        font.languageTitle.Add("EN");
-        typeof(LocalisationManager).GetField("fontAssets", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-            .SetValue(localisation, new System.Collections.Generic.List<SeriallizableWrapperTMProFontAsset> { font });
+        AddLocalisation(profiles);
         profiles.AddComponent<ProfileManager>();
         profiles.SetActive(true);
         Object.DontDestroyOnLoad(profiles);

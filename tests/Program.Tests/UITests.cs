@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.EventSystems;
@@ -9,80 +8,17 @@ public class UITests : EngineTest
 {
     // ---- scene building ----
 
-    static void SetField(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
-    }
-
     /// <summary>The managers a scene holds for profiles (audio mixer, localisation with its English pack, profiles), awake, with the given profile active (none if null).</summary>
     static ProfileManager StartProfiles(string profile = null)
     {
-        Host.RegisterResource(LocalisationManager.LanguagePackDirectory + "EN", new TextAsset("<language name=\"English\" title=\"EN\"><item key=\"hello\">Hello</item><item key=\"D_hello\">Hello</item><item key=\"D_tip\">Look under the rug</item><item key=\"D_tip2\">Lift the rug</item><item key=\"D_key\">Old key</item><item key=\"D_lamp\">Oil lamp</item><item key=\"D_new\">New item</item><item key=\"D_done\">Item completed</item></language>"));
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        AudioMixer mixer = Host.CreateAudioMixer("Master", new Dictionary<string, float> { { "masterVol", 0f }, { "sfxVol", 0f }, { "musicVol", 0f }, { "ambientVol", 0f } });
-        var audio = managers.AddComponent<AudioMixerManager>();
-        audio.masterMixer = mixer;
-        audio.GameAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Game");
-        audio.GamePausedAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Paused");
-        var localisation = managers.AddComponent<LocalisationManager>();
-        var font = new SeriallizableWrapperTMProFontAsset();
-        font.languageTitle.Add("EN");
-        SetField(localisation, "fontAssets", new List<SeriallizableWrapperTMProFontAsset> { font });
-        ProfileManager profiles = managers.AddComponent<ProfileManager>();
-        managers.SetActive(true);
-        Host.Frame();
-        if (profile != null)
-        {
-            profiles.AddNewPlayerProfile(profile);
-            profiles.ActivateAnotherProfile(profile);
-        }
-        return profiles;
+        return StartProfiles(ProfileManagers("<language name=\"English\" title=\"EN\"><item key=\"hello\">Hello</item><item key=\"D_hello\">Hello</item><item key=\"D_tip\">Look under the rug</item><item key=\"D_tip2\">Lift the rug</item><item key=\"D_key\">Old key</item><item key=\"D_lamp\">Oil lamp</item><item key=\"D_new\">New item</item><item key=\"D_done\">Item completed</item></language>"), profile);
     }
 
-    static LocalisationKey Key(string key)
-    {
-        LocalisationKey k = ScriptableObject.CreateInstance<LocalisationKey>();
-        k.LocalKey = key;
-        return k;
-    }
-
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
-    }
-
-    static T Node<T>() where T : BaseGUILogicNode { return ScriptableObject.CreateInstance<T>(); }
-
-    /// <summary>A logic handler whose graph runs the nodes one after another (each one's O1 to the next) on the custom signal; started.</summary>
-    static GraphicalLogicHandler Logic(string signal, params BaseGUILogicNode[] chain)
+    /// <summary>A logic handler whose graph runs the nodes one after another (each one's O1 to the next) on the custom signal; started (the components manager made first if the scene has none).</summary>
+    static new GraphicalLogicHandler Logic(string signal, params BaseGUILogicNode[] chain)
     {
         if (!ComponentsManager.InstanceExistsInScene()) new GameObject("Components", typeof(ComponentsManager));
-        var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-        verifier.CustomSignal = signal;
-        BaseGUILogicNode previous = verifier;
-        foreach (BaseGUILogicNode node in chain)
-        {
-            previous.SlotOut1.Add(new LogicTransition(node, NodeSlotEnum.S1));
-            previous = node;
-        }
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        graph.EventVerifiers.Add(verifier);
-        var go = new GameObject("Logic " + signal);
-        go.SetActive(false);
-        var handler = go.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID("Logic " + signal);
-        handler.LogicGraphs.Add(graph);
-        go.SetActive(true);
-        Host.Frame();
-        return handler;
+        return EngineTest.Logic(signal, chain);
     }
 
     /// <summary>A UI text (TextMeshPro) with its language setter.</summary>
@@ -91,17 +27,6 @@ public class UITests : EngineTest
         var go = new GameObject(name, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
         if (parent != null) go.transform.SetParent(parent, false);
         return go.AddComponent<UISetterLanguage>();
-    }
-
-    /// <summary>The game scene's input, stage and camera managers, awake (their Start runs on the next frame).</summary>
-    static void GameManagers()
-    {
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>();
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
     }
 
     static BaseAnimationUI AnimatedPanel(string name, Transform parent = null)
@@ -157,17 +82,8 @@ public class UITests : EngineTest
 
     static void Tap(Vector2 at)
     {
-        Host.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Began });
+        TapAt(at);
         Host.Frame();
-        Host.SetTouches(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended, tapCount = 1 });
-        Host.Frame();
-        Host.SetTouches();
-        Host.Frame();
-    }
-
-    static PersistenceBlock Block(string id, params PersistentScriptableObject[] objects)
-    {
-        return new PersistenceBlock { BlockID = id, PersistenceList = new List<PersistentScriptableObject>(objects) };
     }
 
     /// <summary>A chapter's pause menu: the pause panel with its init panel (holding the main pause buttons), the modal panel prefab, the
@@ -212,26 +128,6 @@ public class UITests : EngineTest
         canvas.SetActive(true);
         Host.Frame();
         return main;
-    }
-
-    static AudioManager NewAudioManager(params string[] sounds)
-    {
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        var prefab = new GameObject("AudioObject");
-        prefab.transform.SetParent(prefabs.transform);
-        prefab.AddComponent<AudioObject>().ObjectAudioSource.playOnAwake = false;
-        var go = new GameObject("AudioManager");
-        go.SetActive(false);
-        AudioManager manager = go.AddComponent<AudioManager>();
-        manager.DefaultAudioObject = prefab.GetComponent<AudioObject>();
-        go.SetActive(true);
-        foreach (string sound in sounds)
-        {
-            manager.AddAudioItem(false, Host.CreateAudioClip(sound, 1f));
-            manager.GetCurrentSelectedAudioItem().audioItemName = sound;
-        }
-        return manager;
     }
 
     static bool Playing(string sound)
@@ -281,25 +177,13 @@ public class UITests : EngineTest
         return inventory;
     }
 
-    static GameObject Marker(string name)
-    {
-        var marker = new GameObject(name);
-        marker.SetActive(false);
-        marker.AddComponent<IdentifiableComponent>().CompID = NewID(name);
-        marker.SetActive(true);
-        return marker;
-    }
-
     /// <summary>Markers that the node's out slots deactivate: [0] on O1, [1] on O2.</summary>
     static GameObject[] Outs(BaseGUILogicNode node)
     {
         GameObject[] markers = { Marker(node.name + " O1"), Marker(node.name + " O2") };
         for (int i = 0; i < 2; i++)
         {
-            var deactivate = Node<GameObjectManipulationLogicNode>();
-            deactivate.Operation = GameObjectManipulationOperationEnum.Deactivate;
-            deactivate.ListOfIDObjects.List.Add(markers[i].GetComponent<IdentifiableComponent>().CompID);
-            (i == 0 ? node.SlotOut1 : node.SlotOut2).Add(new LogicTransition(deactivate, NodeSlotEnum.S1));
+            (i == 0 ? node.SlotOut1 : node.SlotOut2).Add(new LogicTransition(Deactivate(markers[i]), NodeSlotEnum.S1));
         }
         return markers;
     }
@@ -324,44 +208,7 @@ public class UITests : EngineTest
 
     static bool WentOut(GameObject[] outs, int slot) { return !outs[slot - 1].activeSelf && outs[2 - slot].activeSelf; }
 
-    static StageControl NewStageControl(StagesGraph graph, string name)
-    {
-        Stage stage = ScriptableObject.CreateInstance<Stage>();
-        stage.StageName = name;
-        stage.ParentGraph = graph;
-        stage.StageType = StageTypeEnum.SingleObject;
-        stage.CameraInfo = ScriptableObject.CreateInstance<CameraInfo>();
-        stage.CameraInfo.CameraType = CameraTypeEnum.AroundTargetWorld;
-        stage.CameraConstraint = ScriptableObject.CreateInstance<CameraDataConstrain>();
-        stage.StageLightData = ScriptableObject.CreateInstance<StageLightData>();
-        graph.Stages.Add(stage);
-        var stageObject = new GameObject(name);
-        stageObject.SetActive(false);
-        StageControl control = stageObject.AddComponent<StageControl>();
-        control.CompID = NewID(name);
-        control.ControledStage = stage;
-        control.SingleObject = new GameObject(name + " view").transform;
-        stageObject.SetActive(true);
-        return control;
-    }
-
-    static CameraPrimary NewCamera()
-    {
-        var cameraObject = new GameObject("Main Camera") { tag = "MainCamera" };
-        cameraObject.SetActive(false);
-        CameraPrimary camera = cameraObject.AddComponent<CameraPrimary>();
-        foreach (string name in new[] { "Inventory Camera", "Special Objects Camera", "Time Shift Camera" })
-        {
-            var secondary = new GameObject(name);
-            secondary.transform.SetParent(cameraObject.transform);
-            CameraSecondary component = secondary.AddComponent<CameraSecondary>();
-            if (name.StartsWith("Inventory")) camera.CameraForInventoryBck = component;
-            else if (name.StartsWith("Special")) camera.CameraForSpecialObjects = component;
-            else camera.CameraForTimeShiftedObjects = component;
-        }
-        cameraObject.SetActive(true);
-        return camera;
-    }
+    static StageControl NewStageControl(StagesGraph graph, string name) { return NewStageControl(NewStage(graph, name)); }
 
     static Animator Panel(string name, Transform parent = null)
     {
@@ -609,12 +456,7 @@ public class UITests : EngineTest
     [Fact]
     public void TutorialHandPlaysItsAnimationAndPlacesRingsAndPrintOverTheObjectsScreenPoint()
     {
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>();
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
+        GameManagers();
         var cameraObject = new GameObject("Main Camera");
         cameraObject.SetActive(false);
         CameraPrimary camera = cameraObject.AddComponent<CameraPrimary>();
@@ -946,12 +788,7 @@ public class UITests : EngineTest
         hall.ControledStage.DoNotGreyOutItems = false;
         keyView.IsInventoryItemStage = true;
         GameObject persistence = PersistenceObject();
-        var managers = new GameObject("Managers");
-        managers.SetActive(false);
-        managers.AddComponent<InputManagerAdvanced>();
-        managers.AddComponent<StageManager>().StartingStageControl = hall;
-        managers.AddComponent<CameraManager>();
-        managers.SetActive(true);
+        GameManagers(hall);
         persistence.SetActive(true);
         NewCamera();
         InventoryObject key = Item("key");

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Audio;
 using Xunit;
 
 public class ValueGraphTests : EngineTest
@@ -13,13 +11,6 @@ public class ValueGraphTests : EngineTest
     public ValueGraphTests()
     {
         new GameObject("Components", typeof(ComponentsManager));
-    }
-
-    static ObjectID NewID(string id)
-    {
-        ObjectID objectID = ScriptableObject.CreateInstance<ObjectID>();
-        objectID.ID = id;
-        return objectID;
     }
 
     static T AddNode<T>(ValueGraph graph, string name, float initValue = 0f) where T : ValueNode
@@ -36,20 +27,7 @@ public class ValueGraphTests : EngineTest
     /// <summary>A logic handler in the scene; each of its graph's verifiers starts the paired node when that custom signal reaches it.</summary>
     static GraphicalLogicHandler StartLogic(params (string signal, BaseGUILogicNode node)[] entries)
     {
-        var graph = ScriptableObject.CreateInstance<LogicGraph>();
-        foreach (var entry in entries)
-        {
-            var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
-            verifier.CustomSignal = entry.signal;
-            verifier.SlotOut1.Add(new LogicTransition(entry.node, NodeSlotEnum.S1));
-            graph.EventVerifiers.Add(verifier);
-        }
-        var handlerObject = new GameObject("Logic");
-        handlerObject.SetActive(false);
-        var handler = handlerObject.AddComponent<GraphicalLogicHandler>();
-        handler.CompID = NewID("Logic");
-        handler.LogicGraphs.Add(graph);
-        handlerObject.SetActive(true);
+        GraphicalLogicHandler handler = NewLogicHandler(entries);
         Host.Frame();
         return handler;
     }
@@ -80,34 +58,7 @@ public class ValueGraphTests : EngineTest
     }
 
     /// <summary>The managers a scene holds for profiles (audio mixer, localisation with its English pack, profiles), started, with the profile "Ann" active.</summary>
-    static ProfileManager StartProfileManagers()
-    {
-        Host.RegisterResource(LocalisationManager.LanguagePackDirectory + "EN", new TextAsset("<language name=\"English\" title=\"EN\"><item key=\"hello\">Hello</item></language>"));
-        var managers = new GameObject("Profile managers");
-        managers.SetActive(false);
-        AudioMixer mixer = Host.CreateAudioMixer("Master", new Dictionary<string, float> { { "masterVol", 0f }, { "sfxVol", 0f }, { "musicVol", 0f }, { "ambientVol", 0f } });
-        var audio = managers.AddComponent<AudioMixerManager>();
-        audio.masterMixer = mixer;
-        audio.GameAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Game");
-        audio.GamePausedAudioSnapshot = Host.CreateAudioMixerSnapshot(mixer, "Paused");
-        var localisation = managers.AddComponent<LocalisationManager>();
-        var font = new SeriallizableWrapperTMProFontAsset();
-        font.languageTitle.Add("EN");
-        typeof(LocalisationManager).GetField("fontAssets", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(localisation, new List<SeriallizableWrapperTMProFontAsset> { font });
-        var profiles = managers.AddComponent<ProfileManager>();
-        managers.SetActive(true);
-        Host.Frame();
-        profiles.AddNewPlayerProfile("Ann");
-        profiles.ActivateAnotherProfile("Ann");
-        return profiles;
-    }
-
-    static PersistenceBlock Block(string id, params PersistentScriptableObject[] assets)
-    {
-        var block = new PersistenceBlock { BlockID = id };
-        block.PersistenceList.AddRange(assets);
-        return block;
-    }
+    static ProfileManager StartProfileManagers() { return StartProfiles(ProfileManagers(HelloPack, "Profile managers"), "Ann"); }
 
     /// <summary>The game managers: input, stages with their persistent assets, and persistence with its blocks; woken and started.</summary>
     static PersistenceManager StartGameManagers(PersistentStageInfo stageInfo, PersistentPreviousStagesInfo previousInfo,
@@ -135,13 +86,7 @@ public class ValueGraphTests : EngineTest
     {
         stage = ScriptableObject.CreateInstance<Stage>();
         stage.StageName = name;
-        var stageObject = new GameObject(name);
-        stageObject.SetActive(false);
-        StageControl control = stageObject.AddComponent<StageControl>();
-        control.CompID = NewID(name);
-        control.ControledStage = stage;
-        stageObject.SetActive(true);
-        return control;
+        return NewStageControl(stage, false);
     }
 
     // ---- job 1: value graph state ----
