@@ -36,8 +36,8 @@ public class ObserveAndSetCameraTarget : BaseObserver
 
         public   override void Start()
         {
-                base.Start();
                 UsedCollider = GetComponent<Collider>();
+                base.Start();
         }
 
 
