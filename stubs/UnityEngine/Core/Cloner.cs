@@ -81,7 +81,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly && f.FieldType.IsValueType) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     if (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) yield return f;
                 }
@@ -91,7 +91,6 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields(from.GetType()))
             {
-                if (f.IsInitOnly) continue;
                 object value = CopyValue(f.GetValue(from), map);
                 if (value != NotSerialized) f.SetValue(to, value);
             }

@@ -264,12 +264,15 @@ namespace UnityEngine
 
         // ---- the frame ----
 
-        static IEnumerable<Component> Running() { return Components.Where(c => !c._destroyed && c.Awoken && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)).ToList(); }
+        static bool IsRunning(Component c) { return !c._destroyed && c.Awoken && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled); }
 
+        static IEnumerable<Component> Running() { return Components.Where(IsRunning).ToList(); }
+
+        /// <summary>Calls a message on every started component, skipping one that an earlier call in this pass stopped.</summary>
         static void Each(string message)
         {
             foreach (Component c in Running())
-                if (c.Started && !c._destroyed && c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) CallMessage(c, message);
+                if (c.Started && IsRunning(c)) CallMessage(c, message);
         }
 
         internal static void Frame(float deltaTime)
