@@ -63,6 +63,16 @@ public abstract class EngineTest : IDisposable
         return node;
     }
 
+    /// <summary>A panel's animator controller as the project's asset holds it: "Closed" first, "Opened" while the bool is on, "Closed" again once it is off.</summary>
+    protected static RuntimeAnimatorController PanelController(string boolParameter)
+    {
+        RuntimeAnimatorController controller = Host.CreateAnimatorController("Panel");
+        Host.SetDefaultState(controller, "Closed");
+        Host.AddTransition(controller, "Closed", "Opened", boolParameter, true);
+        Host.AddTransition(controller, "Opened", "Closed", boolParameter, false);
+        return controller;
+    }
+
     protected static LocalisationKey Key(string key)
     {
         LocalisationKey localisationKey = ScriptableObject.CreateInstance<LocalisationKey>();

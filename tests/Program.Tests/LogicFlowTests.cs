@@ -416,12 +416,12 @@ public class LogicFlowTests : EngineTest
         Host.RegisterResource(LocalisationManager.LanguagePackDirectory + "EN", new TextAsset("<language name=\"English\" title=\"EN\">" + items + "</language>"));
     }
 
-    // the black-bar panel as the scene holds it: an animated panel with a text, starting in its "Closed" state
+    // the black-bar panel as the scene holds it: an animated panel with a text, its controller starting in "Closed" and following ChangeState
     static Animator BlackBarPanel(out Text text)
     {
         var panel = new GameObject("BBTPanel", typeof(RectTransform));
         Animator panelAnimator = panel.AddComponent<Animator>();
-        panelAnimator.Play("Closed");
+        panelAnimator.runtimeAnimatorController = PanelController("ChangeState");
         var textObject = new GameObject("BBTText", typeof(RectTransform));
         textObject.transform.SetParent(panel.transform);
         text = textObject.AddComponent<Text>();
@@ -458,8 +458,8 @@ public class LogicFlowTests : EngineTest
         Assert.Equal("The door is locked.", text.text);
         Assert.True(panel.GetBool("ChangeState"));
         Assert.False(eventSystem.enabled);
-        panel.Play("Opened"); // the panel's controller follows ChangeState
         Host.RunFor(1f);
+        Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
         Assert.True(afterText.activeSelf);
 
         Touch(TouchPhase.Began, new Vector2(10f, 10f));
@@ -467,6 +467,9 @@ public class LogicFlowTests : EngineTest
         Host.Frame();
         Assert.False(afterText.activeSelf);
         Assert.True(eventSystem.enabled);
+        Host.Frame();
+        Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+        Assert.Equal("OutOfRender", panel.transform.parent.name);
     }
 
     [Fact]

@@ -42,6 +42,7 @@ public class PowersTests : EngineTest
         var go = new GameObject(name);
         go.SetActive(false);
         Animator animator = go.AddComponent<Animator>();
+        animator.runtimeAnimatorController = PanelController("ChangeState");
         SetField(go.AddComponent<BaseAnimationUI>(), "_panelAnimator", animator);
         T component = go.AddComponent<T>();
         if (wire != null) wire(component);
@@ -236,7 +237,6 @@ public class PowersTests : EngineTest
         // prst hore na otvorenom paneli: svieti echo, po pusteni sa zapne echo waves
         mainBtn.openSpecialPowerPanel();
         Assert.True(IsOpen(mainBtn));
-        PanelAnimator(mainBtn).Play("Opened"); // prechod do Opened, ktory by spravil controller animatora
         Touch(TouchPhase.Began, 0.9f);
         Touch(TouchPhase.Stationary, 0.9f);
         Assert.Equal(0.8f, echoBtn.GLOWIMG.color.a, 3);
@@ -247,12 +247,10 @@ public class PowersTests : EngineTest
         Assert.Equal(0f, echoBtn.GLOWIMG.color.a);
 
         // tlacidlo panelu pri zapnutej sile ju vypne; prst dole vyberie time shift, jeho tlacidlo ho znova vypne
-        PanelAnimator(mainBtn).Play("Closed");
         mainBtn.openSpecialPowerPanel();
         Assert.Equal(PlayerPowersEnum.NoneActivated, powers.CurrentPower);
         Assert.False(IsOpen(mainBtn));
         mainBtn.openSpecialPowerPanel();
-        PanelAnimator(mainBtn).Play("Opened");
         Touch(TouchPhase.Moved, 0.2f);
         mainBtn.closeSpecialPowerPanel();
         Assert.Equal(PlayerPowersEnum.TimeShiftAnomalyPhase, powers.CurrentPower);

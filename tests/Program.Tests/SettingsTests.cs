@@ -3,6 +3,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -211,6 +216,20 @@ public class SettingsTests : EngineTest
         Assert.Contains("| T LOGICNODE | < PRO Ann > ! PRI WARNING ! ): the door opened", report);
         Assert.Equal(500000, new FileInfo(Path.Combine(folder, "BugReport-1.txt")).Length);
 
+        // the upload server is a listener on this machine
+        int port = FreePort();
+        SetField(reports, "postFileURL", "http://localhost:" + port + "/uploadlog");
+        var server = new HttpListener();
+        server.Prefixes.Add("http://localhost:" + port + "/");
+        server.Start();
+        Task<string> received = Task.Run(async () =>
+        {
+            HttpListenerContext context = await server.GetContextAsync();
+            string text;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.Latin1)) text = reader.ReadToEnd();
+            context.Response.Close();
+            return text;
+        });
         reports.sendPostRequest();
         using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(folder + ".zip"))
         {
@@ -218,9 +237,39 @@ public class SettingsTests : EngineTest
             using (var reader = new StreamReader(zip["BugReport-2.txt"].OpenReader()))
                 Assert.Contains("the door opened", reader.ReadToEnd());
         }
-        Host.Frame();
+        WaitForOpenedURL(null);
+        server.Stop();
+        Assert.True(received.IsCompletedSuccessfully);
+        string body = received.GetAwaiter().GetResult();
         Assert.StartsWith("http://support.bugreports.example/?logID=", Host.OpenedURL);
-        Assert.Contains("| T EXCEPTION | < PRO Ann > ! PRI ERROR ! ): Neuploadnuly se soubory na server z duvodu: No network", File.ReadAllText(Path.Combine(folder, "BugReport-2.txt")));
+        string logID = Guid.Parse(Host.OpenedURL.Substring("http://support.bugreports.example/?logID=".Length)).ToString();
+        Assert.Matches("name=\"?logID\"?\r\n(.+\r\n)*\r\n" + logID + "\r\n", body);
+        Assert.Matches("name=\"?logDATA\"?; filename=\"?log.zip\"?", body);
+        Assert.Contains("Content-Type: application/zip\r\n", body);
+        Assert.Contains(Encoding.Latin1.GetString(File.ReadAllBytes(folder + ".zip")), body);
+        Assert.DoesNotContain("Neuploadnuly", File.ReadAllText(Path.Combine(folder, "BugReport-2.txt")));
+
+        // with nothing listening the failure goes to the report and the FAQ page still opens
+        reports.sendPostRequest();
+        WaitForOpenedURL(Host.OpenedURL);
+        Assert.StartsWith("http://support.bugreports.example/?logID=", Host.OpenedURL);
+        Assert.Contains("| T EXCEPTION | < PRO Ann > ! PRI ERROR ! ): Neuploadnuly se soubory na server z duvodu: ", File.ReadAllText(Path.Combine(folder, "BugReport-2.txt")));
+    }
+
+    static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    /// <summary>Runs frames (at most ten seconds) until the game opens a URL other than the previous one.</summary>
+    static void WaitForOpenedURL(string previous)
+    {
+        Host.RunFor(10f, 1f / 60f, () => { Thread.Sleep(15); return Host.OpenedURL != previous; });
+        Assert.NotEqual(previous, Host.OpenedURL);
     }
 
     [Fact]
@@ -413,6 +462,7 @@ public class SettingsTests : EngineTest
         pauseObject.SetActive(false);
         BaseAnimationUI pausePanel = panel.AddComponent<BaseAnimationUI>();
         Animator panelAnimator = panel.AddComponent<Animator>();
+        panelAnimator.runtimeAnimatorController = PanelController("ChangeState");
         SetField(pausePanel, "_panelAnimator", panelAnimator);
         PauseMenuManager pause = pauseObject.AddComponent<PauseMenuManager>();
         SetField(pause, "pausePanel", pausePanel);
@@ -431,14 +481,13 @@ public class SettingsTests : EngineTest
         Assert.True(pause.PauseMenuShowed && panel.activeSelf && panelAnimator.GetBool("ChangeState") && initPanel.activeSelf);
         Assert.Equal(new List<bool> { true }, told);
 
-        panelAnimator.Play("Opened");
+        Host.Frame();
+        Assert.True(panelAnimator.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
         pause.PauseMenu();
         Assert.Equal(1f, Time.timeScale);
         Assert.True(audio.CurrentMusicAudioObject.ObjectAudioSource.isPlaying);
         Assert.False(panelAnimator.GetBool("ChangeState"));
-        panelAnimator.Play("Closed");
-        Host.Frame();
-        Host.Frame();
+        Host.RunFor(3f / 60f);
         Assert.False(pause.PauseMenuShowed || panel.activeSelf);
         Assert.Equal(new List<bool> { true, false }, told);
     }

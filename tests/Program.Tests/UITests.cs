@@ -31,7 +31,7 @@ public class UITests : EngineTest
 
     static BaseAnimationUI AnimatedPanel(string name, Transform parent = null)
     {
-        Animator animator = Panel(name, parent);
+        Animator animator = Panel(name, parent, "ChangeState");
         BaseAnimationUI ui = animator.gameObject.AddComponent<BaseAnimationUI>();
         SetField(ui, "_panelAnimator", animator);
         animator.gameObject.SetActive(true);
@@ -109,6 +109,7 @@ public class UITests : EngineTest
         var modalObject = new GameObject("ModalPanel", typeof(RectTransform)) { tag = "ModalPanel" };
         modalObject.transform.SetParent(prefabs.transform, false);
         ModalPanel modal = modalObject.AddComponent<ModalPanel>();
+        modalObject.GetComponent<Animator>().runtimeAnimatorController = PanelController("Open");
         modal.modalPanelQuestionButtons = UIChild("QuestionButtons", modalObject.transform).gameObject;
         modal.modalPanelInformationButtons = UIChild("InformationButtons", modalObject.transform).gameObject;
         modal.TitleSetter = TextSetter("Title", modalObject.transform);
@@ -159,7 +160,7 @@ public class UITests : EngineTest
     /// <summary>The inventory's pick-up panel (item name, new/completed label, item picture) and manager with the items the chapter allows; awake.</summary>
     static InventoryManager NewInventory(Transform canvas, params InventoryObject[] available)
     {
-        Animator panel = Panel("InventoryPanel", canvas);
+        Animator panel = Panel("InventoryPanel", canvas, "ChangeState");
         panel.gameObject.SetActive(true);
         var go = new GameObject("Inventory");
         go.SetActive(false);
@@ -210,12 +211,15 @@ public class UITests : EngineTest
 
     static StageControl NewStageControl(StagesGraph graph, string name) { return NewStageControl(NewStage(graph, name)); }
 
-    static Animator Panel(string name, Transform parent = null)
+    /// <summary>An inactive panel whose animator's controller follows the bool: "Open" for the panels manager, "ChangeState" for an animated UI.</summary>
+    static Animator Panel(string name, Transform parent = null, string boolParameter = "Open")
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
         if (parent != null) go.transform.SetParent(parent, false);
-        return go.AddComponent<Animator>();
+        Animator animator = go.AddComponent<Animator>();
+        animator.runtimeAnimatorController = PanelController(boolParameter);
+        return animator;
     }
 
     /// <summary>The UI's panels manager with its event system, the init and first-run panels (inactive), started.</summary>
@@ -233,14 +237,13 @@ public class UITests : EngineTest
         return panels;
     }
 
-    /// <summary>Runs frames, then plays the animator's "Closed" state as the controller's transition does once "Open" is off.</summary>
+    /// <summary>Runs a frame in which the panel's controller, its "Open" off, goes back to "Closed", then the frames the manager takes to move on.</summary>
     static void Closes(Animator panel)
     {
-        Host.Frame();
         Assert.False(panel.GetBool("Open"));
-        panel.Play("Closed");
         Host.Frame();
-        Host.Frame();
+        Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+        Host.RunFor(2f / 60f);
     }
 
     // ---- job 1: animated panels ----
@@ -254,20 +257,26 @@ public class UITests : EngineTest
         Assert.True(firstRun.gameObject.activeSelf && firstRun.GetBool("Open"));
         Assert.False(init.gameObject.activeSelf);
 
+        Host.Frame();
+        Assert.True(firstRun.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
+
         panels.OpenPanel_PUSH(options);
-        Host.RunFor(0.5f);
-        Assert.True(firstRun.gameObject.activeSelf);
+        Assert.True(firstRun.gameObject.activeSelf && options.gameObject.activeSelf);
         Assert.False(options.GetBool("Open"));
         Closes(firstRun);
         Assert.False(firstRun.gameObject.activeSelf);
         Assert.True(options.GetBool("Open"));
         Assert.Equal(2, panels.countStack());
+        Host.Frame();
+        Assert.True(options.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
 
         panels.ClosePanel_POP();
         Closes(options);
         Assert.False(options.gameObject.activeSelf);
         Assert.True(firstRun.gameObject.activeSelf && firstRun.GetBool("Open"));
         Assert.Same(firstRun, panels.StackPeek());
+        Host.Frame();
+        Assert.True(firstRun.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
     }
 
     // ---- job 7: settings switchers ----
@@ -415,7 +424,7 @@ public class UITests : EngineTest
     {
         StartProfiles();
         var canvas = new GameObject("Canvas", typeof(RectTransform));
-        Animator panel = Panel("TutorialPanel", canvas.transform);
+        Animator panel = Panel("TutorialPanel", canvas.transform, "ChangeState");
         panel.gameObject.SetActive(true);
         UISetterLanguage text = TextSetter("TutorialText", panel.transform);
         var outOfRender = new GameObject("OutOfRender", typeof(RectTransform));
@@ -427,7 +436,6 @@ public class UITests : EngineTest
         tutorial.UIText = text;
         go.SetActive(true);
         Assert.Same(outOfRender.transform, panel.transform.parent);
-        panel.Play("Closed");
 
         var show = Node<TutorialLogicNode>();
         show.Operation = TutorialOperationEnum.Show;
@@ -441,13 +449,13 @@ public class UITests : EngineTest
         Assert.Same(canvas.transform, panel.transform.parent);
         Assert.True(panel.GetBool("ChangeState"));
         Assert.Equal("Hello", text.GetComponent<TMPro.TextMeshProUGUI>().text);
-        panel.Play("Opened");
+        Host.Frame();
+        Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
 
         LogicHandler.SendSignalToLogicHandler(hideLogic.CompID, "hide");
-        Host.RunFor(0.5f);
+        Host.Frame();
         Assert.False(panel.GetBool("ChangeState"));
-        Assert.Same(canvas.transform, panel.transform.parent);
-        panel.Play("Closed");
+        Assert.True(panel.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
         Host.RunFor(2f / 60f);
         Assert.Same(outOfRender.transform, panel.transform.parent);
         Assert.True(panel.gameObject.activeSelf);
@@ -530,7 +538,7 @@ public class UITests : EngineTest
         progress.progressHints.AddRange(new[] { doorHint, rugHint });
 
         var canvas = new GameObject("Canvas", typeof(RectTransform));
-        Animator textPanel = Panel("HintPanel", canvas.transform);
+        Animator textPanel = Panel("HintPanel", canvas.transform, "ChangeState");
         textPanel.gameObject.SetActive(true);
         UISetterLanguage text = TextSetter("HintText", textPanel.transform);
         var go = new GameObject("Hints");
@@ -607,7 +615,7 @@ public class UITests : EngineTest
         var chapterTime = ScriptableObject.CreateInstance<PersistentChapterTimeCounter>();
 
         var canvas = new GameObject("Canvas", typeof(RectTransform));
-        Animator panel = Panel("AchievementPanel", canvas.transform);
+        Animator panel = Panel("AchievementPanel", canvas.transform, "ChangeState");
         panel.gameObject.SetActive(true);
         UISetterLanguage text = TextSetter("AchievementText", panel.transform);
         GameObject go = PersistenceObject(achievements: achievementsGraph);
@@ -637,7 +645,6 @@ public class UITests : EngineTest
         Assert.Same(holder.Picture, canvas.GetComponentInChildren<UnityEngine.UI.Image>().sprite);
         Assert.Equal("Hello", text.GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(panel.GetBool("ChangeState"));
-        panel.Play("Opened");
         Host.RunFor(1f);
         Assert.False(AndroidAchievementSystem.Unlocked.ContainsKey("ACH_DOOR"));
         Tap(new Vector2(500, 500));
@@ -686,6 +693,8 @@ public class UITests : EngineTest
         Closes(init);
         Assert.True(modal.GetComponent<Animator>().GetBool("Open") && modal.modalPanelQuestionButtons.activeSelf);
         Assert.Equal("Look under the rug", modal.TextSetter.GetComponent<TMPro.TextMeshProUGUI>().text);
+        Host.Frame();
+        Assert.True(modal.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Opened"));
         modal.cancelClick();
         Closes(modal.GetComponent<Animator>());
         Assert.True(init.gameObject.activeSelf && init.GetBool("Open"));
@@ -693,12 +702,10 @@ public class UITests : EngineTest
         Assert.True(modal == null);
         Assert.Equal("Hall", progress.StoredStageName);
 
-        pausePanel.GetComponent<Animator>().Play("Opened");
         main.continueGame();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(init.gameObject.activeSelf);
-        pausePanel.GetComponent<Animator>().Play("Closed");
-        Host.RunFor(2f / 60f);
+        Host.RunFor(3f / 60f);
         Assert.False(pause.PauseMenuShowed || pausePanel.gameObject.activeSelf);
         Assert.Equal(1, hand.GetSiblingIndex());
 
@@ -747,7 +754,6 @@ public class UITests : EngineTest
         Assert.Equal("New item", inventory.UITexts[0].GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(panel.GetBool("ChangeState") && panel.transform.parent == canvas.transform);
         Assert.True(Playing("ui_item_take_S"));
-        panel.Play("Opened");
         Host.RunFor(1f);
         Assert.True(taken[0].activeSelf);
         Tap(new Vector2(500, 500));
@@ -769,8 +775,7 @@ public class UITests : EngineTest
         Assert.Equal("Oil lamp", inventory.UIText.GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.Equal("Item completed", inventory.UITexts[0].GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.True(Playing("ui_item_combine_S"));
-        panel.Play("Opened");
-        Host.Frame();
+        Host.RunFor(2f / 60f);
         Tap(new Vector2(500, 500));
         Assert.True(WentOut(combined, 1));
 

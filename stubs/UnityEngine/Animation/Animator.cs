@@ -22,8 +22,9 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// There are no controller assets: a layer is in the state it was last told to play (none at first), a state lasts as long as the
-    /// controller's clip of its name (1 second without one), and no transitions run, so IsInTransition is always false.
+    /// There are no controller assets: the host's controller gives a default state, entered when the animator is enabled, and transitions
+    /// on bool parameters, taken at once in the frame their condition holds (so IsInTransition is always false). Else a layer is in the
+    /// state it was last told to play (none at first). A state lasts as long as the controller's clip of its name (1 second without one).
     /// </summary>
     public sealed class Animator : Behaviour
     {
@@ -39,7 +40,17 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<int, object> _parameters = new Dictionary<int, object>();
         [NonSerialized] readonly List<LayerState> _layers = new List<LayerState>();
 
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        RuntimeAnimatorController m_Controller;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return m_Controller; }
+            set
+            {
+                m_Controller = value;
+                if (isActiveAndEnabled) OnEnable();
+            }
+        }
         public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
@@ -125,7 +136,19 @@ namespace UnityEngine
 
         internal override void EngineTick()
         {
+            if (m_Controller != null && _layers.Count > 0)
+                foreach (var t in m_Controller.Transitions)
+                    if (t.from == _layers[0].ShortHash && (_parameters.TryGetValue(t.parameter, out object v) && v is bool b && b) == t.value)
+                    {
+                        Play(t.to, 0);
+                        break;
+                    }
             foreach (LayerState s in _layers) s.NormalizedTime += Time.deltaTime * speed / s.Length;
+        }
+
+        void OnEnable()
+        {
+            if (m_Controller != null && m_Controller.DefaultState != null) Play(m_Controller.DefaultState, 0);
         }
 
         // Unity resets an animator when it is disabled: no state played, parameters unset.

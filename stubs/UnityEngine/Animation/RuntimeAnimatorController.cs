@@ -1,9 +1,13 @@
-// Stand-in for the Unity engine (not Unity's code): RuntimeAnimatorController, the controller an Animator runs; here it only holds its clips (the host builds it).
+// Stand-in for the Unity engine (not Unity's code): RuntimeAnimatorController, the controller an Animator runs; here it holds its clips, its default state and its transitions on bool parameters (the host builds it).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class RuntimeAnimatorController : Object
     {
         AnimationClip[] m_AnimationClips = new AnimationClip[0];
+        internal string DefaultState;
+        internal readonly List<(int from, string to, int parameter, bool value)> Transitions = new List<(int, string, int, bool)>();
 
         protected RuntimeAnimatorController() { }
 

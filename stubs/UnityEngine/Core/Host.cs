@@ -58,6 +58,13 @@ namespace UnityEngine
         public static void RegisterResource(string path, Object asset) { Resources.Register(path, asset); }
         public static AnimationClip CreateAnimationClip(string name, float length) { return new AnimationClip(name, length); }
         public static RuntimeAnimatorController CreateAnimatorController(string name, params AnimationClip[] clips) { return new RuntimeAnimatorController(name, clips); }
+        /// <summary>The state an animator running the controller enters when it is enabled.</summary>
+        public static void SetDefaultState(RuntimeAnimatorController controller, string state) { controller.DefaultState = state; }
+        /// <summary>A transition of the controller (instant): from the state to the other one in the first frame the bool parameter has the value.</summary>
+        public static void AddTransition(RuntimeAnimatorController controller, string from, string to, string boolParameter, bool value)
+        {
+            controller.Transitions.Add((Animator.StringToHash(from), to, Animator.StringToHash(boolParameter), value));
+        }
         public static AudioClip CreateAudioClip(string name, float length) { return new AudioClip(name, length); }
         public static AudioMixer CreateAudioMixer(string name, IDictionary<string, float> exposedParameters) { return new AudioMixer(name, exposedParameters); }
         public static AudioMixerGroup CreateAudioMixerGroup(AudioMixer mixer, string name) { return new AudioMixerGroup(mixer, name); }
