@@ -77,7 +77,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { _parameters[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { _parameters[id] = value; }
-        public bool GetBool(string name) { return _parameters.TryGetValue(StringToHash(name), out object v) && v is bool b && b; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        bool GetBool(int id) { return _parameters.TryGetValue(id, out object v) && v is bool b && b; }
 
         /// <summary>A trigger stays set until the animator resets (no transition consumes it here).</summary>
         public void SetTrigger(string name) { _parameters[StringToHash(name)] = true; }
@@ -138,7 +139,7 @@ namespace UnityEngine
         {
             if (m_Controller != null && _layers.Count > 0)
                 foreach (var t in m_Controller.Transitions)
-                    if (t.from == _layers[0].ShortHash && (_parameters.TryGetValue(t.parameter, out object v) && v is bool b && b) == t.value)
+                    if (t.from == _layers[0].ShortHash && GetBool(t.parameter) == t.value)
                     {
                         Play(t.to, 0);
                         break;

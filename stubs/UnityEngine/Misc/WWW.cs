@@ -33,11 +33,11 @@ namespace UnityEngine
             {
                 using (var content = new MultipartFormDataContent())
                 {
-                    foreach (KeyValuePair<string, string> field in form.Fields) content.Add(new StringContent(field.Value ?? ""), field.Key);
+                    foreach (KeyValuePair<string, string> field in form.Fields) content.Add(new StringContent(field.Value), field.Key);
                     foreach (var file in form.Files)
                     {
                         var part = new ByteArrayContent(file.Value.data);
-                        if (!string.IsNullOrEmpty(file.Value.mimeType)) part.Headers.ContentType = MediaTypeHeaderValue.Parse(file.Value.mimeType);
+                        part.Headers.ContentType = MediaTypeHeaderValue.Parse(file.Value.mimeType);
                         content.Add(part, file.Key, file.Value.fileName);
                     }
                     using (HttpResponseMessage response = await Client.PostAsync(url, content).ConfigureAwait(false))
