@@ -238,9 +238,9 @@ public class SettingsTests : EngineTest
                 Assert.Contains("the door opened", reader.ReadToEnd());
         }
         WaitForOpenedURL(null);
+        Assert.True(received.Wait(TimeSpan.FromSeconds(5)));
         server.Stop();
-        Assert.True(received.IsCompletedSuccessfully);
-        string body = received.GetAwaiter().GetResult();
+        string body = received.Result;
         Assert.StartsWith("http://support.bugreports.example/?logID=", Host.OpenedURL);
         string logID = Guid.Parse(Host.OpenedURL.Substring("http://support.bugreports.example/?logID=".Length)).ToString();
         Assert.Matches("name=\"?logID\"?\r\n(.+\r\n)*\r\n" + logID + "\r\n", body);
