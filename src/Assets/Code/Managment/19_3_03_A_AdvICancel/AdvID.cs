@@ -9,7 +9,9 @@ public class AdvID : MonoBehaviour
   public void Start() {
     Application.RequestAdvertisingIdentifierAsync(
       ( string advertisingId, bool trackingEnabled, string error ) => {
-        StartCoroutine( SendAdvID( advertisingId ) );
+        if ( trackingEnabled ) {
+          StartCoroutine( SendAdvID( advertisingId ) );
+        }
       }
     );
 
