@@ -136,10 +136,11 @@ public class AudibleObject : MonoBehaviour {
     ASource.volume = VolumeCurrent * VolumeModificator * ( MonoSingleton<PauseMenuManager>.Instance.PauseMenuShowed ? 0 : 1f );
 
     if ( ASource.volume > 0 ) {
-      if ( !ASource.isPlaying ) {
+      if ( !ASource.isPlaying || WaitingToStopAudio ) {
         StopAllCoroutines();
         WaitingToStopAudio = false;
-        ASource.Play();
+        if ( !ASource.isPlaying )
+          ASource.Play();
       }
     }
     else if ( ASource.isPlaying && !WaitingToStopAudio ) {
