@@ -183,7 +183,7 @@ public class AchievementManager : AnimatorUIManager<AchievementManager> {
 		if(string.IsNullOrEmpty(item.LocalKey)) 
 			return;
 		
-		StopCoroutine("DelayedClose");
+		StopAllCoroutines();
 		
 		if(panelInClosedState())
 		{
