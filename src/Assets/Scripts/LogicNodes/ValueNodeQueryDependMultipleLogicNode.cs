@@ -78,6 +78,8 @@ public class ValueNodeQueryDependMultipleLogicNode : BaseGUILogicNode
 			case ValueNodeQueryTypeEnum.Use_And:
 				for(int i=0;i<ValueNodeList.Count;i++)
 				{
+					if(null == ValueNodeList.List[i])
+						return NodeSlotEnum.S2;
 					bool dependStatus = true;
 					for(int k=0;k<ValueNodeList.List[i].DependencyList.Count;k++)
 					{
@@ -101,6 +103,8 @@ public class ValueNodeQueryDependMultipleLogicNode : BaseGUILogicNode
 			case ValueNodeQueryTypeEnum.Use_Or:
 				for(int i=0;i<ValueNodeList.Count;i++)
 				{
+					if(null == ValueNodeList.List[i])
+						continue;
 					bool dependStatus = true;
 					for(int k=0;k<ValueNodeList.List[i].DependencyList.Count;k++)
 					{
