@@ -59,5 +59,6 @@ public class ModalPanel : MonoBehaviour
     public void SetModalTextByString(string result)
     {
         TextSetter.showingText = result;
+        TextSetter.NewLocalKey();
     }
 }
