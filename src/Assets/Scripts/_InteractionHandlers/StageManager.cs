@@ -282,7 +282,13 @@ public class StageManager : MonoSingleton<StageManager>
         for (int i = 0; i < savedPreviousStage.Count; i++)
         {
             KeyValuePair<string, string> actualStageAndPreviousStage = savedPreviousStage.ElementAt(i);
-            findStageControlByName(actualStageAndPreviousStage.Key).PreviousStage = findStageControlByName(actualStageAndPreviousStage.Value).ControledStage;
+            StageControl actualStageControl = findStageControlByName(actualStageAndPreviousStage.Key);
+            StageControl previousStageControl = findStageControlByName(actualStageAndPreviousStage.Value);
+            if (actualStageControl == null || previousStageControl == null)
+            {
+                continue;
+            }
+            actualStageControl.PreviousStage = previousStageControl.ControledStage;
         }
 
     }
