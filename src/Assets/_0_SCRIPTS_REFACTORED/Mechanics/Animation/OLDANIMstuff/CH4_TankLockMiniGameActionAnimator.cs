@@ -241,7 +241,7 @@ public sealed class CH4_TankLockMiniGameActionAnimator : Base_MG_ActionAnimator
 			canGo = false;
 		}
 
-		if (actionObjectPlaceholder != null)
+		if (actionObjectPlaceholder != null && currentConfig != null)
 		{
 			for (int i = 0; i < currentConfig.SnapOverrides.Count; i++)
 			{
