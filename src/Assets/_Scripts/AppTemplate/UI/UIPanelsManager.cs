@@ -196,6 +196,11 @@ public class UIPanelsManager : MonoSingleton<UIPanelsManager>
             activateAndPushAnimator(previous, false);
             StartCoroutine(DisablePanelDeleyedAndActivateNewOne(anim, previous));
         }
+        else
+        {
+            anim.SetBool(OpenParameterId, false);
+            anim.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>
