@@ -54,7 +54,7 @@ public class ControllerKeys : MonoBehaviour
                 {
                     rotateViolaKey(collider.transform.parent.gameObject, endLongKeyRotation);
                 }
-                else
+                else if (shortKeys.Contains(collider))
                 {
                     rotateViolaKey(collider.transform.parent.gameObject, endShortKeyRotation);
                 }
