@@ -101,6 +101,14 @@ public class EchoWaveObjectOfInterest : MonoBehaviour
         MonoSingleton<InputManagerAdvanced>.Instance.ClickedDown += ClickInput;
     }
 
+    void OnDestroy()
+    {
+        if (MonoSingleton<InputManagerAdvanced>.InstanceExists())
+        {
+            MonoSingleton<InputManagerAdvanced>.Instance.ClickedDown -= ClickInput;
+        }
+    }
+
     void Update()
     {
         if (SelectionClickCounter > 0)
