@@ -45,6 +45,19 @@ public class TimeAnomalyObject : IdentifiableComponent
         MonoSingleton<StageManager>.Instance.NewStageEnter += Instance_NewStageEnter;
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+        if (MonoSingleton<StageManager>.InstanceExists())
+        {
+            MonoSingleton<StageManager>.Instance.NewStageEnter -= Instance_NewStageEnter;
+        }
+    }
+
     public override void Start()
     {
         base.Start();
