@@ -36,6 +36,16 @@ public abstract class TimeShiftObjectBase : IdentifiableComponent
         RendererRefresh();
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.TimeHandleChanged -= Instance_TimeHandleChanged;
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+    }
+
     private TimeWindowInterval In_CorrectTimeWindow()
     /// <summary>
     /// Finds time window for current time window
