@@ -12,6 +12,7 @@ public class CH5_AstroMiniGameSecondPhaseBase : Base_MG_ActionAnimator {
 
 	private bool miniGameRunning = false;
 	private bool gameIsFinished = false;
+	private int runningMovements = 0;
 
 	[Header("Main Selectors")]
 	[SerializeField]
@@ -61,6 +62,7 @@ public class CH5_AstroMiniGameSecondPhaseBase : Base_MG_ActionAnimator {
 
 			//play all artifiacts minigame
 			for(int i = 0; i < selectorsList.Count; i++){
+				runningMovements++;
 				StartCoroutine(moveActionObjectByAngle(selectorsList[i].DurationMovement, selectorsList[i].phaseCurveRotation, selectorsList[i].angularAnimatorDisc, selectorsList[i].RotationDefaultAngle));
 			}
 		}
@@ -81,6 +83,7 @@ public class CH5_AstroMiniGameSecondPhaseBase : Base_MG_ActionAnimator {
 	public void REFLNODE_shuffleMiniGame(){
 		activateRun ();
 		for (int i = 0; i < selectorsList.Count; i++) {
+			runningMovements++;
 			StartCoroutine (moveActionObjectByAngle (selectorsList [i].DurationMovement, selectorsList [i].phaseCurveRotation, selectorsList [i].angularAnimatorDisc, selectorsList [i].startingAngleToShuffle));
 		}
 	}
@@ -126,8 +129,11 @@ public class CH5_AstroMiniGameSecondPhaseBase : Base_MG_ActionAnimator {
 
 			yield return new WaitForEndOfFrame ();
 		}
-		deactivateRun();
-		CheckEndMG ();
+		runningMovements--;
+		if (runningMovements == 0) {
+			deactivateRun();
+			CheckEndMG ();
+		}
 	}
 		
 
