@@ -43,6 +43,7 @@ public class SwitcherLightMappingLogicNode : BaseGUILogicNode {
                 lightmaps[i].lightmapLight = LightInfoHolder.LightMappingInfo.LightMaps[i];             }
             LightmapSettings.lightmaps = lightmaps;      }
         // --------  Stiahnutie light proberov.	
+        if (LightInfoHolder != null) {
         UnityEngine.Rendering.SphericalHarmonicsL2[] shProbes = LightmapSettings.lightProbes.bakedProbes;
         int count = LightmapSettings.lightProbes.count;
         for (int i = 0; i < count; i++) {
@@ -54,6 +55,7 @@ public class SwitcherLightMappingLogicNode : BaseGUILogicNode {
                     shProbes[i][j, k] = LightInfoHolder.LightMappingInfo.LightProbesCoeficients[realIndex];
                     realIndex++;                }            }        }
         LightmapSettings.lightProbes.bakedProbes = shProbes;
+        }
         if (LightInfoHolder != null) {
             for (int i = 0; i < LightInfoHolder.ActiveObjects.Count; i++) {
                 if (LightInfoHolder.ActiveObjects[i] == null)
