@@ -120,7 +120,7 @@ public class ObserveAndAnimateState : BaseObserver, ObserverSimpleAnimator
         phase = ModificationCurve.Evaluate(phase);
 
         if( ObservingAnimator != null ){
-            ObservingAnimator.Play( IDStateName, 0,  ModificationCurve.Evaluate(phase));
+            ObservingAnimator.Play( IDStateName, 0,  phase);
         }
     }
 
