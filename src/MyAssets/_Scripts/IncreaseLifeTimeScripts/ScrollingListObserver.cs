@@ -162,7 +162,6 @@ public class ScrollingListObserver : BaseObserver
 
         float phase = Phase;
 
-        phase = InternalPhase;
         if( Position ){
             ObjectToSet.transform.position = Vector3.Lerp( StartTransform.transform.position, EndTransform.transform.position, InvertShourcePhase ? 1 - phase : phase );
         }
