@@ -65,6 +65,10 @@ public sealed class CH6_WallLockMiniGameActionAnimator : Base_MG_ActionAnimator
         if (CurrentVerticalLock == null)
         {
             CurrentVerticalLock = GetVerticalLock(DoorWheelAnimator.CurrentPhase);
+            if (CurrentVerticalLock == null)
+            {
+                return;
+            }
             LeverAnimator.InitActionAnimation(firstPointOnInputPlane, from);
             CurrentLeverStartedFromUp = PhaseInfo.IsInPhaseRange(LeverAnimator.CurrentPhase, LeverUpSnap) ? true : false;
 
