@@ -446,7 +446,7 @@ public class CameraPrimary : CameraBase
         checkHeadBobEffect();
 
         // Move the source
-        if (MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingSource)
+        if (CurrentSource != null && MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingSource)
         {
             CameraSource.transform.position = CurrentSource.position;
         }
@@ -478,7 +478,7 @@ public class CameraPrimary : CameraBase
         }
 
         // Move the Target
-        if (MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingTarget)
+        if (CurrentTarget != null && MonoSingleton<StageManager>.Instance.CurrentStageControl != null && MonoSingleton<StageManager>.Instance.CurrentStageControl.ControledStage.NoSmoothingTarget)
         {
             CameraTarget.transform.position = CurrentTarget.position;
         }
