@@ -141,6 +141,7 @@ public class CameraNudgeOverTimeLogicNode : BaseGUILogicNode
 		{
 			ElaspedTimeNudge -= NudgeWaitTime;
 			CreateNudge(Mathf.Clamp01(ElapsedTimeTotal / Duration));
+			FindNextNudgeWaitTime();
 		}
 	}
 
