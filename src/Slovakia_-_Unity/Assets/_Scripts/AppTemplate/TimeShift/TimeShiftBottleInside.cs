@@ -43,6 +43,14 @@ public class TimeShiftBottleInside : MonoBehaviour
         MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged += Instance_PlayerPowerChanged;
     }
 
+    void OnDestroy()
+    {
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+    }
+
     void Instance_PlayerPowerChanged(PlayerPowersEnum newPower)
     {
         newPower = MonoSingleton<PlayerPowersManager>.Instance.CurrentPower;
