@@ -28,6 +28,14 @@ public class TimeShiftOcularPanel : MonoBehaviour
         MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged += Instance_PlayerPowerChanged;
     }
 
+    public void OnDestroy()
+    {
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+    }
+
     void Instance_PlayerPowerChanged(PlayerPowersEnum newPower)
     {
         if (newPower == PlayerPowersEnum.TimeShiftAnomalyPhase)
