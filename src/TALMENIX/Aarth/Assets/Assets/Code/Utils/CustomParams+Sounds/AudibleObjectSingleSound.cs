@@ -43,6 +43,12 @@ public class AudibleObjectSingleSound : MonoBehaviour {
     MonoSingleton<StageManager>.Instance.LoadingFinishedEvent += Instance_LoadingFinishedEvent;
   }
 
+  void OnDestroy() {
+    if ( MonoSingleton<StageManager>.InstanceExists() ) {
+      MonoSingleton<StageManager>.Instance.LoadingFinishedEvent -= Instance_LoadingFinishedEvent;
+    }
+  }
+
   bool readyToUse = false; 
   void Instance_LoadingFinishedEvent() {
     StartCoroutine( GetReady() );
