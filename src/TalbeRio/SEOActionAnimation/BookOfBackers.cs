@@ -189,7 +189,7 @@ public class BookOfBackers : ActionAnimatorBase
                 rst1.FrontText.text = PagesContent[CurrentVirtualPage - 1].GetContent();
                 rst1.BackText.text  = PagesContent[CurrentVirtualPage].GetContent();
                 rst2.FrontText.text = PagesContent[CurrentVirtualPage + 1].GetContent();
-                rst2.BackText.text  = PagesContent[CurrentVirtualPage + 2].GetContent();
+                rst2.BackText.text  = CurrentVirtualPage + 2 < PagesContent.Count ? PagesContent[CurrentVirtualPage + 2].GetContent() : string.Empty;
 
                 RightStack.Push(rst2);
                 RightStack.Push(rst1);
