@@ -11,12 +11,12 @@ public static class ColorUtil
     /// <returns></returns>
     public static Color FromRGBText(string rgbText)
     {
-        rgbText = rgbText.Remove(0, 4);                  // Removing "RGB(" from the start;
+        rgbText = rgbText.Remove(0, rgbText.IndexOf('(') + 1); // Removing "RGB(" or "RGBA(" from the start;
         rgbText = rgbText.Remove(rgbText.Length - 1, 1); // Removing ")" from the end;
 
-        var rgbValues = rgbText.Split(new[] { ',' }, 3); // Splitting the text on the 3 ",".
+        var rgbValues = rgbText.Split(new[] { ',' });    // Splitting the text on ",".
 
-        if (rgbValues.Length != 3) return Color.white;   // No valid string;
+        if (rgbValues.Length != 3 && rgbValues.Length != 4) return Color.white;   // No valid string;
 
         var rgbColor = Color.white;
 
