@@ -24,7 +24,7 @@ public static class TransformDeepChildExtension
                 return result;
         foreach (Transform child in aParent)
         {
-            result = child.FindDeepChild(aName);
+            result = child.FindDeepChildWithMeshRenderer(aName);
             if (result != null)
                 if (result.GetComponent<MeshRenderer>() != null)
                     return result;
