@@ -43,10 +43,13 @@ public class ActionAnimatorMultiLinearMultiActionObject : ActionAnimatorMultiLin
     {
         if ( !InInputManagerInfluence )
         {
-            currentMulObject.LastPhase = CurrentLine.linearAnimator.CurrentPhase;
-            currentMulObject.LastLine = CurrentLine.uniqueID;
+            if ( multiActionObjectActive && currentMulObject != null )
+            {
+                currentMulObject.LastPhase = CurrentLine.linearAnimator.CurrentPhase;
+                currentMulObject.LastLine = CurrentLine.uniqueID;
+            }
             freeToStartAnimation = true;
-            if ( observingActionObject )
+            if ( observingActionObject && currentLinObsObject != null )
                 currentLinObsObject.observer.ObjectToSet = null;
         }
 
@@ -108,7 +111,8 @@ public class ActionAnimatorMultiLinearMultiActionObject : ActionAnimatorMultiLin
                 base.InitActionAnimation( firstPointOnInputPlane, from );
             }
 
-            freeToStartAnimation = false;
+            if ( !multiActionObjectActive || currentMulObject != null )
+                freeToStartAnimation = false;
         }
     }
 
@@ -121,7 +125,8 @@ public class ActionAnimatorMultiLinearMultiActionObject : ActionAnimatorMultiLin
             if ( multiActionObjectActive && observingActionObject )
             {
 
-                currentLinObsObject.observer.ObjectToSet = null;
+                if ( currentLinObsObject != null )
+                    currentLinObsObject.observer.ObjectToSet = null;
                 currentLinObsObject = findObserverByLinearAnimator( next );
 
                 if ( currentLinObsObject != null )
@@ -173,7 +178,7 @@ public class ActionAnimatorMultiLinearMultiActionObject : ActionAnimatorMultiLin
                 else
                 {
                     freeToStartAnimation = true;
-                    if ( observingActionObject )
+                    if ( observingActionObject && currentLinObsObject != null )
                         currentLinObsObject.observer.ObjectToSet = null;
                 }
             }
