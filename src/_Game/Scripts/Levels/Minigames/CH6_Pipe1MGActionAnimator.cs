@@ -110,7 +110,7 @@ public sealed class CH6_Pipe1MGActionAnimator : Base_MG_ActionAnimator
         Single min = Mathf.Clamp(0 - 10, 0, 360);
         Single max = Mathf.Clamp(0 + 10, 0, 360);
 
-        if (repeat <= max && repeat >= min)
+        if ((repeat <= max && repeat >= min) || repeat >= 360 - 10)
         {
             return notRotatedPosition;
         }
@@ -415,22 +415,22 @@ public sealed class CH6_Pipe1MGActionAnimator : Base_MG_ActionAnimator
             Single max4 = Mathf.Clamp(PipeSegments[i].Solution4 + 10, 0, 360);
             
 
-            if (!(repeat <= max1 && repeat >= min1))
+            if (Mathf.Abs(Mathf.DeltaAngle(repeat, PipeSegments[i].Solution1)) > 10)
             {
                 finished_1 = false;
             }
 
-            if (!(repeat<= max2 && repeat >= min2))
+            if (Mathf.Abs(Mathf.DeltaAngle(repeat, PipeSegments[i].Solution2)) > 10)
             {
                 finished_2 = false;
             }
 
-            if (!(repeat <= max3 && repeat >= min3))
+            if (Mathf.Abs(Mathf.DeltaAngle(repeat, PipeSegments[i].Solution3)) > 10)
             {
                 finished_3 = false;
             } 
             
-            if (!(repeat <= max4 && repeat >= min4))
+            if (Mathf.Abs(Mathf.DeltaAngle(repeat, PipeSegments[i].Solution4)) > 10)
             {
                 finished_4 = false;
             }
