@@ -149,6 +149,7 @@ public class ObserveAndAnimateStateByPhaseSpecialWing : BaseObserver
         }
         private void Update()
         {
-                observerUpdate();
+                if (ObserverActive)
+                        observerUpdate();
         }
 }
