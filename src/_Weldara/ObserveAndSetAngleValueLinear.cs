@@ -215,9 +215,11 @@ public class ObserveAndSetAngleValueLinear : BaseObserver, ObserverSimpleAnimato
                         }
 
 
-                        Vector3 angleOne = new Vector3(UseX ? StartingAngles.x : cach.transform.rotation.x, UseY ? StartingAngles.y : cach.transform.rotation.y, UseZ ? StartingAngles.z : cach.transform.rotation.z);
+                        Vector3 current = UseLocalSpace ? cach.transform.localEulerAngles : cach.transform.eulerAngles;
 
-                        Vector3 end = new Vector3(UseX ? EndingAngles.x : cach.transform.rotation.x, UseY ? EndingAngles.y : cach.transform.rotation.y, UseZ ? EndingAngles.z : cach.transform.rotation.z);
+                        Vector3 angleOne = new Vector3(UseX ? StartingAngles.x : current.x, UseY ? StartingAngles.y : current.y, UseZ ? StartingAngles.z : current.z);
+
+                        Vector3 end = new Vector3(UseX ? EndingAngles.x : current.x, UseY ? EndingAngles.y : current.y, UseZ ? EndingAngles.z : current.z);
 
                         if (UseLocalSpace)
                         {
