@@ -18,6 +18,14 @@ public class OcularPanel : MonoBehaviour {
 		MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged += Instance_PlayerPowerChanged;
 	}
 
+	public void OnDestroy()
+	{
+		if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+		{
+			MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+		}
+	}
+
 	// Update is called once per frame
 	void Update () {
 		if (MonoSingleton<PlayerPowersManager>.Instance.CurrentPower == PlayerPowersEnum.EchoWaves && MonoSingleton<CameraManager>.Instance.CurrentPrimaryCamera != null)

@@ -47,6 +47,14 @@ public class TimeShiftObjectControler : MonoBehaviour {
         MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged += Instance_PlayerPowerChanged;
     }
 
+    void OnDestroy()
+    {
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+    }
+
     private void Instance_PlayerPowerChanged(PlayerPowersEnum newPower)
     {
         switch (newPower)

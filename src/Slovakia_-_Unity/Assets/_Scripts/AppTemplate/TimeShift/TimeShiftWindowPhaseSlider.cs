@@ -18,6 +18,14 @@ public class TimeShiftWindowPhaseSlider : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        if (MonoSingleton<PlayerPowersManager>.InstanceExists())
+        {
+            MonoSingleton<PlayerPowersManager>.Instance.PlayerPowerChanged -= Instance_PlayerPowerChanged;
+        }
+    }
+
     void Instance_PlayerPowerChanged(PlayerPowersEnum newPower)
     {
         if (newPower == PlayerPowersEnum.TimeShiftTimeWindowPhase)
