@@ -462,8 +462,10 @@ public class ReflectionUnityMethodsLogicNode : BaseGUILogicNode
     {
         ObjectID objectIDRes = null;
         object value = null;
+        bool enabledRes;
 
-        if (CustomParametersObjectID.TryGetValue(name, out objectIDRes))
+        if (CustomParameters.TryGetValue(name, out enabledRes) && enabledRes
+            && CustomParametersObjectID.TryGetValue(name, out objectIDRes))
         {
             IdentifiableComponent identifiableComponent = ComponentsManager.Instance.TryGetIDComponent(objectIDRes);
 
