@@ -142,6 +142,9 @@ public class StageTests : EngineTest
         var startedSignal = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
         startedSignal.CustomSignal = "sys_stageManagerStarted";
         StageManager stageManager = BuildManagers(hallControl, stageInfo, OnEvent(startedSignal, out GameObject started));
+        // the saved previous stages name a stage that this scene does not hold: it is passed over
+        stageManager.PersistentInfoAboutPreviousStages = ScriptableObject.CreateInstance<PersistentPreviousStagesInfo>();
+        stageManager.PersistentInfoAboutPreviousStages.savedPreviousStages.Add("Desk", "Attic");
         bool loadingFinished = false;
         stageManager.LoadingFinishedEvent += () => loadingFinished = true;
 

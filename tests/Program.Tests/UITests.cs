@@ -277,6 +277,12 @@ public class UITests : EngineTest
         Assert.Same(firstRun, panels.StackPeek());
         Host.Frame();
         Assert.True(firstRun.GetCurrentAnimatorStateInfo(0).IsName("Opened"));
+
+        // the last panel on the stack is closed and hidden too
+        panels.ClosePanel_POP();
+        Host.Frame();
+        Assert.Equal(0, panels.countStack());
+        Assert.False(firstRun.gameObject.activeSelf || firstRun.GetBool("Open"));
     }
 
     // ---- job 7: settings switchers ----
@@ -650,6 +656,14 @@ public class UITests : EngineTest
         Tap(new Vector2(500, 500));
         Assert.False(panel.GetBool("ChangeState"));
         Assert.Equal(100d, AndroidAchievementSystem.Unlocked["ACH_DOOR"]);
+        // shown again while the panel is still closing: the pending close does not take it away
+        achievements.showText(holder.LocalKey);
+        Host.Frame();
+        achievements.hideText();
+        Host.Frame();
+        achievements.showText(holder.LocalKey);
+        Host.RunFor(0.5f);
+        Assert.True(panel.GetBool("ChangeState") && panel.transform.parent == canvas.transform);
         var field = new GameObject("AchievementID", typeof(RectTransform), typeof(UnityEngine.UI.InputField)).GetComponent<UnityEngine.UI.InputField>();
         field.text = "ACH_TEST";
         var debugPanel = new GameObject("AchieTest").AddComponent<UIAchieTest>();

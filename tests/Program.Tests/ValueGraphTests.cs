@@ -201,6 +201,13 @@ public class ValueGraphTests : EngineTest
             }
             Assert.Equal(operation.Value, outcomes);
         }
+
+        // a missing (null) entry of the list: AND is not met, OR passes it over
+        key.Value = 1f;
+        door.Value = 0f;
+        allReady.ValueNodeList.List.Insert(0, null);
+        anyReady.ValueNodeList.List.Insert(0, null);
+        Assert.Equal(new[] { 2f, 1f }, new[] { ask("allReady"), ask("anyReady") });
     }
 
     // ---- job 3: write nodes ----
