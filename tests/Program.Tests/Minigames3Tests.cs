@@ -559,7 +559,7 @@ public class Minigames3Tests : EngineTest
         var titleKey = ScriptableObject.CreateInstance<LocalisationKey>();
         titleKey.LocalKey = "Backers_Title";
         book.PagesContent.Add(new BookOfBackers.PageDefinition { LocalisedContentKey = titleKey });
-        for (int page = 1; page < 8; page++) book.PagesContent.Add(new BookOfBackers.PageDefinition { NonLocalizedContent = "names " + page });
+        for (int page = 1; page < 7; page++) book.PagesContent.Add(new BookOfBackers.PageDefinition { NonLocalizedContent = "names " + page });
         ActionObject backCover = HandleAt("BackCover", new Vector3(2.5f, 0, 0)), frontCover = HandleAt("FrontCover", new Vector3(-2.5f, 0, 0));
         (book.BackCoverActionObject, book.FrontCoverActionObject) = (backCover, frontCover);
         foreach (ActionObject cover in new[] { backCover, frontCover })
@@ -597,6 +597,21 @@ public class Minigames3Tests : EngineTest
         DragAndLift(camera, front, new Vector3(1, 0, -0.5f));
         Host.RunFor(1f);
         Assert.Equal(14f, firstPage.transform.rotation.eulerAngles.y, 2);
+
+        // nepárny počet strán: tretie otočenie dotiahne posledné strany, posledná ("names 6") ostane vpravo a nič nezlyhá
+        var errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        for (int turn = 0; turn < 3; turn++)
+        {
+            DragAndLift(camera, back, new Vector3(-1, 0, -0.5f));
+            Host.RunFor(1f);
+        }
+        Application.logMessageReceived -= log;
+        Assert.Empty(errors);
+        Assert.Equal(164f, thirdPage.transform.rotation.eulerAngles.y, 2);
+        Assert.Equal("names 6", firstPage.FrontText.text);
+        Assert.Equal(10f, firstPage.transform.rotation.eulerAngles.y, 2);
 
         LogicHandler.SendSignalToLogicHandler(logic.CompID, "Close");
         Host.RunFor(1.1f);

@@ -442,5 +442,18 @@ public class Minigames4Tests : EngineTest
         Assert.True(got["solved"].activeSelf);   // the second lock still stands where it must not
         DragAndLift(camera, new Vector3(-3, 4, -0.5f), new Vector3(-3, 2, -0.5f));
         Assert.False(got["solved"].activeSelf);
+
+        // disk s kusom zámku zastavený na fáze bez variácie: ďalšie uchopenie disku nič nepohne a nič nezlyhá
+        DragAndLift(camera, new Vector3(4, 0, -0.5f), new Vector3(1, 0, -0.5f));
+        Turn(camera, top, 270f);
+        Assert.Equal(0.75f, top.CurrentPhase, 2);
+        Near(new Vector3(0, 1, 0), first.transform.position);
+        var errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        Turn(camera, top, 360f);
+        Application.logMessageReceived -= log;
+        Assert.Empty(errors);
+        Assert.Equal(0.75f, top.CurrentPhase, 2);
     }
 }

@@ -55,7 +55,7 @@ public class Minigames56Tests : EngineTest
         CH6_WallLockMiniGameActionAnimator wallLock = Minigame<CH6_WallLockMiniGameActionAnimator>("WallLock");
         Vector3 wheelAt = new Vector3(-3, 0, 0), leverAt = new Vector3(3, 0, 0);
         ActionAnimatorTriggerMovableAngular wheel = Angular("DoorWheel", wheelAt, 90f, 0f, out ActionObject wheelHandle);
-        wheel.Snaps.AddRange(new[] { Phase(0f, 0.5f), Phase(1f, 0.5f) });
+        wheel.Snaps.AddRange(new[] { Phase(0f, 0.3f), Phase(1f, 0.3f) });
         wheelHandle.RecieverAnimators.Add(wheel);
         ActionAnimatorTriggerMovableAngular lever = Angular("Lever", leverAt, 90f, 0f, out ActionObject leverHandle);
         lever.Snaps.AddRange(new[] { Phase(0f, 0.3f), Phase(1f, 0.3f) });
@@ -86,6 +86,17 @@ public class Minigames56Tests : EngineTest
         Assert.Equal(new[] { 0, 1 }, new[] { locks[0].CurrentPositionVal, locks[1].CurrentPositionVal });
         Assert.Equal(0.1f, locks[1].VerLockObject.transform.localPosition.x, 3);
         Assert.False(got["solved"].activeSelf);
+
+        // koleso medzi zámkami: páka žiadny zámok nevyberie, nič sa nepohne a nič nezlyhá
+        Turn(camera, wheelAt, 90f, 45f);
+        Assert.Equal(0.5f, wheel.CurrentPhase, 2);
+        var errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        Turn(camera, leverAt, 90f, 0f);
+        Application.logMessageReceived -= log;
+        Assert.Empty(errors);
+        Assert.Equal(new[] { 0, 1 }, new[] { locks[0].CurrentPositionVal, locks[1].CurrentPositionVal });
     }
 
     [Fact]
@@ -489,7 +500,7 @@ public class Minigames56Tests : EngineTest
         pipes.HandleLinearAnimator.InitPhase = 0f;
         pipes.HandleLinearAnimator.Snaps.AddRange(new[] { Phase(0f, 0.3f), Phase(1f, 0.3f) });
         (pipes.HandleLinearUpSnapPhaseInfo, pipes.HandleLinearDownSnapPhaseInfo) = (Phase(0f, 0.1f), Phase(1f, 0.1f));
-        float[] starts = { 0f, 90f };
+        float[] starts = { 0f, 85f };   // druhý segment o 5° vedľa: po otočení stojí na 355°, tesne pod riešením 0°
         float[][] solutions = { new[] { 90f, 180f, 270f, 0f }, new[] { 0f, 90f, 180f, 270f } };
         for (int i = 0; i < 2; i++)
         {
@@ -534,6 +545,7 @@ public class Minigames56Tests : EngineTest
         Host.RunFor(1f);
         Near(new Vector3(0, -2, 0), pipes.HandleActionObject.transform.position);
         Turn(camera, new Vector3(0, -3, 0), 90f, 360f);
+        Assert.Equal(355f, pipes.PipeSegments[1].SegmentGameObject.transform.localEulerAngles.z, 1);
         Assert.False(got["solved"].activeSelf);
     }
 
