@@ -246,6 +246,19 @@ public class ActionAnimatorTests : EngineTest
         Host.Frame();
         Assert.Equal(-0.5f, a.transform.position.x, 3);
         Near(new Vector3(0, 1.5f, 0), b.transform.position);
+        Lift(camera, new Vector3(-0.5f, 0, -0.5f));
+
+        // observing on (its default) with no observer for the line: the drag and the release go through without an error
+        paths.observingActionObject = true;
+        var errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        Drag(camera, new Vector3(-0.5f, 0, -0.5f), new Vector3(-1.5f, 0, -0.5f));
+        Host.Frame();
+        Lift(camera, new Vector3(-1.5f, 0, -0.5f));
+        Application.logMessageReceived -= log;
+        Assert.Empty(errors);
+        Assert.Equal(-1.5f, a.transform.position.x, 3);
     }
 
     [Fact]
@@ -371,7 +384,8 @@ public class ActionAnimatorTests : EngineTest
         Camera camera = Room();
         ActionAnimatorTriggerMovableLinear slider = Slider(Handle("Handle"));
         GameObject stateDone = Marker("StateDone"), deltaDone = Marker("DeltaDone");
-        GraphicalLogicHandler logic = SignalHandler("Logic", ("state", stateDone), ("delta", deltaDone));
+        GameObject backDone = Marker("BackDone");
+        GraphicalLogicHandler logic = SignalHandler("Logic", ("state", stateDone), ("delta", deltaDone), ("back", backDone));
         var observers = new GameObject("Observers");
         observers.SetActive(false);
         observers.AddComponent<IdentifiableComponent>().CompID = NewID("Observers");
@@ -400,6 +414,12 @@ public class ActionAnimatorTests : EngineTest
         rotates.ObjectToRotate = new GameObject("Cog");
         rotates.AxisOfRotation = DeltaAnimatorRotatesObjectObserver.Axis.Z;
         rotates.Modificator = 100f;
+        var back = observers.AddComponent<DeltaAnimatorObserver>();
+        back.LinearAnimator = slider;
+        back.PositiveCumulation = false;
+        back.TriggerValue = 1.5f;
+        back.LogicHandlerID = logic.CompID;
+        back.SignalValue = "back";
         foreach (BaseObserver observer in observers.GetComponents<BaseObserver>()) observer.StartObserverOnStart = true;
         observers.SetActive(true);
         Host.Frame();
@@ -413,6 +433,8 @@ public class ActionAnimatorTests : EngineTest
         Assert.Equal(30f, rotates.ObjectToRotate.transform.eulerAngles.z, 1);
         Assert.Equal(0.6f / 1.5f * 90f, needle.localEulerAngles.z, 1);
         Assert.True(stateDone.activeSelf);
+        // the negative sum is 0.3 so far, below its trigger value 1.5
+        Assert.True(backDone.activeSelf);
 
         Move(camera, new Vector3(0.3f, 0, -0.5f), new Vector3(0.8f, 0, -0.5f));
         Host.Frame();
@@ -422,6 +444,11 @@ public class ActionAnimatorTests : EngineTest
         Move(camera, new Vector3(0.8f, 0, -0.5f), new Vector3(1.3f, 0, -0.5f));
         Host.Frame();
         Assert.False(deltaDone.activeSelf);
+        Assert.True(backDone.activeSelf);
+        // back by 1.3 more: the negative sum 1.6 passes 1.5
+        Move(camera, new Vector3(1.3f, 0, -0.5f), new Vector3(0f, 0, -0.5f));
+        Host.Frame();
+        Assert.False(backDone.activeSelf);
 
         // the logic node sets the observer's summed value
         var verifier = ScriptableObject.CreateInstance<CustomSignalEventVerifier>();
