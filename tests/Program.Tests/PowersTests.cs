@@ -429,6 +429,13 @@ public class PowersTests : EngineTest
         anomaly.AnomalyEndNode.Value = 1f;
         powers.CurrentTimeHandlePosition = 0.8f;
         Assert.False(animated.AnomalyRenderers[0].enabled);
+
+        // znicena anomalia (pocas anomalie) uz sphere fazu nespusti
+        anomaly.AnomalyEndNode.Value = 0f;
+        Object.Destroy(anomalyObject);
+        Host.Frame();
+        powers.ChangePower(PlayerPowersEnum.TimeShiftAnomalyPhase, true);
+        Assert.Equal(PlayerPowersEnum.TimeShiftAnomalyPhase, powers.CurrentPower);
     }
 
     [Fact]
