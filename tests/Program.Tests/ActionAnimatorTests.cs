@@ -250,13 +250,12 @@ public class ActionAnimatorTests : EngineTest
 
         // observing on (its default) with no observer for the line: the drag and the release go through without an error
         paths.observingActionObject = true;
-        var errors = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
-        Application.logMessageReceived += log;
-        Drag(camera, new Vector3(-0.5f, 0, -0.5f), new Vector3(-1.5f, 0, -0.5f));
-        Host.Frame();
-        Lift(camera, new Vector3(-1.5f, 0, -0.5f));
-        Application.logMessageReceived -= log;
+        List<string> errors = LoggedErrors(() =>
+        {
+            Drag(camera, new Vector3(-0.5f, 0, -0.5f), new Vector3(-1.5f, 0, -0.5f));
+            Host.Frame();
+            Lift(camera, new Vector3(-1.5f, 0, -0.5f));
+        });
         Assert.Empty(errors);
         Assert.Equal(-1.5f, a.transform.position.x, 3);
     }

@@ -51,6 +51,17 @@ public abstract class EngineTest : IDisposable
         return go;
     }
 
+    /// <summary>The warnings, errors and exceptions logged while the action runs.</summary>
+    protected static List<string> LoggedErrors(Action run)
+    {
+        var errors = new List<string>();
+        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
+        Application.logMessageReceived += log;
+        run();
+        Application.logMessageReceived -= log;
+        return errors;
+    }
+
     /// <summary>An active object with an ID, for the logic graphs to switch off.</summary>
     protected static GameObject Marker(string id) { return Identified(id); }
 

@@ -599,15 +599,14 @@ public class Minigames3Tests : EngineTest
         Assert.Equal(14f, firstPage.transform.rotation.eulerAngles.y, 2);
 
         // nepárny počet strán: tretie otočenie dotiahne posledné strany, posledná ("names 6") ostane vpravo a nič nezlyhá
-        var errors = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
-        Application.logMessageReceived += log;
-        for (int turn = 0; turn < 3; turn++)
+        List<string> errors = LoggedErrors(() =>
         {
-            DragAndLift(camera, back, new Vector3(-1, 0, -0.5f));
-            Host.RunFor(1f);
-        }
-        Application.logMessageReceived -= log;
+            for (int turn = 0; turn < 3; turn++)
+            {
+                DragAndLift(camera, back, new Vector3(-1, 0, -0.5f));
+                Host.RunFor(1f);
+            }
+        });
         Assert.Empty(errors);
         Assert.Equal(164f, thirdPage.transform.rotation.eulerAngles.y, 2);
         Assert.Equal("names 6", firstPage.FrontText.text);

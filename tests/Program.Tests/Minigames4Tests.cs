@@ -448,11 +448,7 @@ public class Minigames4Tests : EngineTest
         Turn(camera, top, 270f);
         Assert.Equal(0.75f, top.CurrentPhase, 2);
         Near(new Vector3(0, 1, 0), first.transform.position);
-        var errors = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
-        Application.logMessageReceived += log;
-        Turn(camera, top, 360f);
-        Application.logMessageReceived -= log;
+        List<string> errors = LoggedErrors(() => Turn(camera, top, 360f));
         Assert.Empty(errors);
         Assert.Equal(0.75f, top.CurrentPhase, 2);
     }

@@ -90,11 +90,7 @@ public class Minigames56Tests : EngineTest
         // koleso medzi zámkami: páka žiadny zámok nevyberie, nič sa nepohne a nič nezlyhá
         Turn(camera, wheelAt, 90f, 45f);
         Assert.Equal(0.5f, wheel.CurrentPhase, 2);
-        var errors = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
-        Application.logMessageReceived += log;
-        Turn(camera, leverAt, 90f, 0f);
-        Application.logMessageReceived -= log;
+        List<string> errors = LoggedErrors(() => Turn(camera, leverAt, 90f, 0f));
         Assert.Empty(errors);
         Assert.Equal(new[] { 0, 1 }, new[] { locks[0].CurrentPositionVal, locks[1].CurrentPositionVal });
     }

@@ -414,12 +414,11 @@ public class UITests : EngineTest
         Assert.Equal("https://www.facebook.com/examplestudio", Host.OpenedURL);
 
         // No advertising service here: the request is refused, its callback never runs, so nothing is posted and nothing fails.
-        var errors = new List<string>();
-        Application.LogCallback log = (condition, stack, type) => { if (type != LogType.Log) errors.Add(condition); };
-        Application.logMessageReceived += log;
-        new GameObject("AdvID").AddComponent<AdvID>();
-        Host.RunFor(0.5f);
-        Application.logMessageReceived -= log;
+        List<string> errors = LoggedErrors(() =>
+        {
+            new GameObject("AdvID").AddComponent<AdvID>();
+            Host.RunFor(0.5f);
+        });
         Assert.Empty(errors);
     }
 
