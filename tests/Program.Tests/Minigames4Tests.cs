@@ -448,8 +448,7 @@ public class Minigames4Tests : EngineTest
         Turn(camera, top, 270f);
         Assert.Equal(0.75f, top.CurrentPhase, 2);
         Near(new Vector3(0, 1, 0), first.transform.position);
-        List<string> errors = LoggedErrors(() => Turn(camera, top, 360f));
-        Assert.Empty(errors);
+        Assert.Empty(LoggedErrors(() => Turn(camera, top, 360f)));
         Assert.Equal(0.75f, top.CurrentPhase, 2);
     }
 }

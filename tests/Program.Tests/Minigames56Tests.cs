@@ -90,8 +90,7 @@ public class Minigames56Tests : EngineTest
         // koleso medzi zámkami: páka žiadny zámok nevyberie, nič sa nepohne a nič nezlyhá
         Turn(camera, wheelAt, 90f, 45f);
         Assert.Equal(0.5f, wheel.CurrentPhase, 2);
-        List<string> errors = LoggedErrors(() => Turn(camera, leverAt, 90f, 0f));
-        Assert.Empty(errors);
+        Assert.Empty(LoggedErrors(() => Turn(camera, leverAt, 90f, 0f)));
         Assert.Equal(new[] { 0, 1 }, new[] { locks[0].CurrentPositionVal, locks[1].CurrentPositionVal });
     }
 
