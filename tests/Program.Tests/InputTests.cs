@@ -347,6 +347,17 @@ public class InputTests : EngineTest
         Host.RunFor(0.5f);
         Assert.Equal(new[] { "down0UI", "up", "down0UI", "up", "double" }, events);
 
+        // a drag begun inside the double-tap wait is no double tap: the first tap still clicks
+        events.Clear();
+        Touches(T(0, 100, 100, TouchPhase.Began));
+        Touches(T(0, 100, 100, TouchPhase.Ended));
+        Touches(T(0, 300, 300, TouchPhase.Began));
+        Touches(T(0, 600, 300, TouchPhase.Ended));
+        Touches();
+        Host.RunFor(0.5f);
+        Assert.Single(events.FindAll(e => e == "click"));
+        Assert.False(input.WaitingForDoubleClickOrTap);
+
         events.Clear();
         Touches(T(0, 100, 300, TouchPhase.Began), T(1, 400, 300, TouchPhase.Began));
         Touches(T(0, 200, 300, TouchPhase.Moved), T(1, 300, 300, TouchPhase.Moved));

@@ -331,7 +331,7 @@ public class InputManagerAdvanced : MonoSingleton<InputManagerAdvanced>
             if (ClickedDown != null)
                 ClickedDown(info);
 
-            if (WaitingForDoubleClickOrTap)
+            if (WaitingForDoubleClickOrTap && t.tapCount == 2)
                 StopAllCoroutines();
         } // touch is moving or is stationary
         else if (t.phase == TouchPhase.Moved || t.phase == TouchPhase.Stationary)
